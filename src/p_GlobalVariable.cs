@@ -1,0 +1,68 @@
+/*
+ * Static state shared across the whole app, with no instance needed. Selection screens set values
+ * from the top down (organisation, teacher, class, sound, difficulty), and later code such as
+ * pTool's score and exam methods reads them.
+ */
+using UnityEngine;
+using System.Collections.Generic;
+
+public class p_GlobalVariable
+{ 
+    public static string GV_boxNumber { get; set; }
+    //机构
+    public static string GV_jigouID { get; set; }
+    public static string GV_jigouName { get; set; }
+    //老师
+    public static model_teacher GV_curTeacher { get; set; }//存储当前选择老师
+
+    //====== 湖南 ==============================================================
+    public static model_class GV_curClass { get; set; }//当前选择的课程
+
+    public static model_res GV_CurSound { get; set; }//当前选中的音效
+
+
+    public static model_data GV_CurData { get; set; }
+
+    public static model_res_kaoji GV_CurSound_kaoji { get; set; }//当前选中的音效
+
+    public static model_data_kaoji GV_CurData_kaoji { get; set; }
+
+
+    //====== 共有共享数据< 由上至下赋值 > ==============================================================
+
+    public static string GV_CurType { get; set; }//当前选择的乐曲类型 冠军|热门|最新
+
+    /// <summary>
+    /// pTool.tScoreManager treats 1, 2 and 3 as three separate best-score fields; other values
+    /// record nothing.
+    /// </summary>
+    public static int GV_CurDifficulty { get; set; }//当前选择的难度
+
+    public static bool isJiemuku = false;//是否是节目库
+
+    public static bool isVip = false;//是否是VIPs
+
+    //小木鱼浏览页面数据点选状态（全局变量）
+    public static List<_connectDurm> _listConnectDurm { get; set; }
+    //结果返回
+    public static List<_connectDurm> _listSelectConnDurm { get; set; }
+    //结果返回处理
+    public static List<_connectDurm> _get_listSelectConnDurm()
+    {
+        // Rebuilds the selection list on every call from the items whose durmState is 1, in the
+        // order of _listConnectDurm. _listConnectDurm must be set first, or the foreach throws.
+        _listSelectConnDurm = new List<_connectDurm>();
+        foreach (var item in _listConnectDurm)
+        {
+            if (item.durmState == 1)
+            {
+                _listSelectConnDurm.Add(item);
+            }
+        }
+        return _listSelectConnDurm;
+    }
+    public static string page_types { get; set; }
+    public static int page_index { get; set; }
+
+    public static bool page_saveStatu = true;
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+public class pref_PanelTip : MonoBehaviour
+{
+    public Text txtMsg;
+
+    private void Start()
+    {
+        // Starts hidden; clicking anywhere on the panel's own Button closes it.
+        base.gameObject.SetActive(false);
+        base.gameObject.GetComponent<Button>().onClick.AddListener(delegate
+        {
+            base.gameObject.SetActive(false);
+        });
+    }
+
+    public void _alert(string msg)
+    {
+        base.gameObject.SetActive(true);
+        txtMsg.text = msg;
+    }
+
+}

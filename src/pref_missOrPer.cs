@@ -1,0 +1,14 @@
+using UnityEngine;
+public class pref_missOrPer : MonoBehaviour
+{
+    public void _destoryMissOrPerfect()
+    {
+        // The object is hidden by scaling it to zero and is not destroyed, so it can be shown
+        // again.
+        base.Invoke("_delete", p_Config._MissOrPerfectDelayTime);
+    }
+    private void _delete()
+    {
+        this.gameObject.transform.localScale = Vector3.zero;
+    }
+}
