@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using midiFile;
+
 using PathologicalGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;

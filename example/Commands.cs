@@ -1,0 +1,193 @@
+// 示例程序的命令：调用组件的公开方法、点按钮、按键、输入文字、Java 回调、拖动、等待、显示、退出。
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Commands
+{
+    public const string Help =
+@"call <Component>[#i] <method> [arg]   call a public method (a button wired in the scene)
+click <object>[#i]                    click the object's Button
+key <KeyCode>                         press and release a key
+type <object>[#i] <text>              type into an InputField (or set a Dropdown's value)
+java <object> <method> [arg]          a Java callback (UnitySendMessage)
+strike <data>                         the Bluetooth drum sends data (OnDisPlayData)
+drag <object>[#i] <dx> [dy]           drag an object (begin, drag, end)
+add <object> <Component> [field=value ...]   put a component on a named object and set fields
+set <Component>[#i] <field> <value>   set a field or property
+wait <seconds>                        run frames for that long
+show [object]                         every active object with its texts, sprites and values
+quit";
+
+    /// <summary>Runs one typed command; returns false on quit.</summary>
+    public static bool Execute(string line)
+    {
+        var parts = Split(line);
+        if (parts.Count == 0) return true;
+        string cmd = parts[0].ToLowerInvariant();
+        string a1 = parts.Count > 1 ? parts[1] : null, a2 = parts.Count > 2 ? parts[2] : null;
+        string rest2 = parts.Count > 2 ? string.Join(" ", parts.Skip(2)) : null;
+        switch (cmd)
+        {
+            case "quit": return false;
+            case "help": Engine.Output(Help); break;
+            case "wait": Engine.Run(float.Parse(a1, CultureInfo.InvariantCulture)); break;
+            case "key": Input.PressKey(Enum.Parse<KeyCode>(a1, true)); Engine.Run(0.05f); break;
+            case "call":
+                {
+                    var c = Component(a1);
+                    var ms = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == a2).ToArray();
+                    string arg = parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : null;
+                    var m = ms.FirstOrDefault(x => x.GetParameters().Length == (arg == null ? 0 : 1)) ?? throw new Exception("no method " + a2);
+                    object[] args = arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+                    var r = m.Invoke(c, args);
+                    if (r is System.Collections.IEnumerator it && c is MonoBehaviour mb) mb.StartCoroutine(it);
+                    break;
+                }
+            case "click":
+                {
+                    var b = Object(a1).GetComponent<Button>() ?? throw new Exception(a1 + " has no Button");
+                    if (b.interactable) b.onClick.Invoke();
+                    break;
+                }
+            case "type":
+                {
+                    var go = Object(a1);
+                    var input = go.GetComponent<InputField>();
+                    if (input != null) input.text = rest2 ?? "";
+                    else if (go.GetComponent<Dropdown>() is Dropdown d) d.value = int.Parse(rest2);
+                    else go.GetComponent<Text>().text = rest2 ?? "";
+                    break;
+                }
+            case "java": AndroidStandIn.UnityPlayer.UnitySendMessage(a1, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
+            case "strike": if (!AndroidStandIn.BluetoothPlugin.Strike(string.Join(" ", parts.Skip(1)))) Engine.Output("[ble] no device connected"); break;
+            case "drag":
+                {
+                    var go = Object(a1);
+                    float dx = float.Parse(a2, CultureInfo.InvariantCulture), dy = parts.Count > 3 ? float.Parse(parts[3], CultureInfo.InvariantCulture) : 0;
+                    var e = new PointerEventData(null) { position = new Vector2(500, 500), pressPosition = new Vector2(500, 500) };
+                    foreach (var h in go.GetComponents<IBeginDragHandler>()) h.OnBeginDrag(e);
+                    for (int i = 1; i <= 5; i++)
+                    {
+                        e.delta = new Vector2(dx / 5, dy / 5);
+                        e.position = e.pressPosition + new Vector2(dx * i / 5, dy * i / 5);
+                        foreach (var h in go.GetComponents<IDragHandler>()) h.OnDrag(e);
+                        Engine.Run(0.02f);
+                    }
+                    foreach (var h in go.GetComponents<IEndDragHandler>()) h.OnEndDrag(e);
+                    break;
+                }
+            case "add":
+                {
+                    var go = Object(a1);
+                    var t = typeof(p_Config).Assembly.GetTypes().FirstOrDefault(x => x.Name == a2) ?? throw new Exception("no component " + a2);
+                    Component c;
+                    using (Engine.Building()) { c = go.AddComponent(t); foreach (var kv in parts.Skip(3)) SetMember(c, kv.Split('=', 2)[0], kv.Split('=', 2)[1]); }
+                    go.SetActive(!go.activeSelf); go.SetActive(!go.activeSelf);
+                    break;
+                }
+            case "set": SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
+            case "show": Show(a1); break;
+            default: Engine.Output("unknown command: " + cmd); break;
+        }
+        return true;
+    }
+
+    static List<string> Split(string line)
+    {
+        var r = new List<string>(); var sb = new StringBuilder(); bool q = false;
+        foreach (char ch in line.Trim())
+        {
+            if (ch == '"') { q = !q; continue; }
+            if (ch == ' ' && !q) { if (sb.Length > 0) { r.Add(sb.ToString()); sb.Clear(); } continue; }
+            sb.Append(ch);
+        }
+        if (sb.Length > 0) r.Add(sb.ToString());
+        return r;
+    }
+
+    static (string name, int index) Indexed(string s)
+    {
+        int i = s.LastIndexOf('#');
+        return i < 0 ? (s, 0) : (s.Substring(0, i), int.Parse(s.Substring(i + 1)));
+    }
+
+    /// <summary>An active object of the scene by name ("name#i" picks the i-th of several).</summary>
+    public static GameObject Object(string spec)
+    {
+        var (name, i) = Indexed(spec);
+        var all = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ToArray();
+        if (all.Length <= i) throw new Exception("no active object " + spec);
+        return all[i];
+    }
+
+    /// <summary>An active component by type name ("Type#i" picks the i-th).</summary>
+    public static Component Component(string spec)
+    {
+        var (name, i) = Indexed(spec);
+        var all = UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.GetType().Name == name).ToArray();
+        if (all.Length <= i) throw new Exception("no active component " + spec);
+        return all[i];
+    }
+
+    static object Convert(string s, Type t)
+    {
+        if (t == typeof(string)) return s;
+        if (t.IsEnum) return Enum.Parse(t, s, true);
+        if (t == typeof(GameObject)) return Object(s);
+        if (typeof(Component).IsAssignableFrom(t)) return Object(s).GetComponent(t);
+        if (t == typeof(Vector3)) { var v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0); }
+        return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+    }
+
+    static void SetMember(object target, string name, string value)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, Convert(value, f.FieldType)); return; }
+            var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (p != null) { p.SetValue(target, Convert(value, p.PropertyType)); return; }
+        }
+        throw new Exception("no member " + name);
+    }
+
+    /// <summary>Every active object (under the named one) with its texts, sprites and values.</summary>
+    public static void Show(string under = null)
+    {
+        var sb = new StringBuilder();
+        var roots = under == null ? UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null) : new[] { Object(under) };
+        foreach (var r in roots) Dump(r.transform, 0, sb);
+        Engine.Output(sb.ToString().TrimEnd());
+    }
+
+    public static string Describe(GameObject go)
+    {
+        var sb = new StringBuilder(go.name);
+        foreach (var c in go.GetComponents<Component>())
+            switch (c)
+            {
+                case Text t: sb.Append(" text=\"").Append(t.text).Append('"'); if (t.color != Color.black && t.color != Color.white) sb.Append(" color=").Append(t.color); break;
+                case Image i: if (i.sprite != null) sb.Append(" sprite=").Append(i.sprite.name); if (!i.enabled) sb.Append(" (hidden)"); break;
+                case InputField f: sb.Append(" input=\"").Append(f.text).Append('"'); break;
+                case Slider s: sb.Append(" slider=").Append(s.value.ToString(CultureInfo.InvariantCulture)); break;
+                case Dropdown d: sb.Append(" dropdown=").Append(d.value).Append(" [").Append(string.Join(",", d.options.Select(o => o.text))).Append(']'); break;
+                case Transform _: break;
+                default: if (c.GetType().Assembly == typeof(p_Config).Assembly && c.GetType().Namespace == null) sb.Append(" <").Append(c.GetType().Name).Append('>'); break;
+            }
+        return sb.ToString();
+    }
+
+    static void Dump(Transform t, int depth, StringBuilder sb)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        sb.Append(new string(' ', depth * 2)).Append(Describe(t.gameObject)).Append('\n');
+        foreach (Transform c in t) Dump(c, depth + 1, sb);
+    }
+}
