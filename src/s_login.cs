@@ -521,7 +521,7 @@ public class s_login : MonoBehaviour {
             if (_isHasNet()) {
                 this._checkVersion();
             } else {
-                Invoke("_checkIsActive", 0.5f);
+                Invoke("checkIsFirstInstall", 0.5f);
             }
         } catch (Exception ex) {
             alert(ex.Message);
