@@ -19,8 +19,9 @@ type <object>[#i] <text>              type into an InputField (or set a Dropdown
 java <object> <method> [arg]          a Java callback (UnitySendMessage)
 strike <data>                         the Bluetooth drum sends data (OnDisPlayData)
 drag <object>[#i] <dx> [dy]           drag an object (begin, drag, end)
-add <object> <Component> [field=value ...]   put a component on a named object and set fields
-set <Component>[#i] <field> <value>   set a field or property
+add <object> <Component> [field=value ...]   put a component on a named object (made under Canvas when missing), set fields
+set <Component>[#i] <field> <value>   set a field or property (lists a,b,c; assets from Resources; Component.method)
+get <Component>[#i]|<Type> <member>[.member...]   print a value
 wait <seconds>                        run frames for that long
 show [object]                         every active object with its texts, sprites and values
 quit";
@@ -85,14 +86,26 @@ quit";
                 }
             case "add":
                 {
-                    var go = Object(a1);
                     var t = typeof(p_Config).Assembly.GetTypes().FirstOrDefault(x => x.Name == a2) ?? throw new Exception("no component " + a2);
+                    var go = Find(a1, true);
+                    if (go == null) { go = new GameObject(a1, typeof(RectTransform)); go.transform.SetParent(Object("Canvas").transform, false); }
+                    var before = go.GetComponents<Component>();
                     Component c;
+                    // 像场景序列化那样：先设给出的字段，空着的引用字段补空白物体，然后才 Awake
                     using (Engine.Building()) { c = go.AddComponent(t); foreach (var kv in parts.Skip(3)) SetMember(c, kv.Split('=', 2)[0], kv.Split('=', 2)[1]); }
-                    go.SetActive(!go.activeSelf); go.SetActive(!go.activeSelf);
+                    SceneBuilder.FillAdded(c);
+                    if (go.activeInHierarchy) foreach (var n in go.GetComponents<Component>().Except(before)) Engine.Activate(n);
                     break;
                 }
             case "set": SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
+            case "get":
+                {
+                    object v = Component(a1, false);
+                    var st = v == null ? AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetType("UnityEngine." + a1) ?? x.GetType(a1)).FirstOrDefault(x => x != null) ?? throw new Exception("no component or type " + a1) : null;
+                    foreach (var n in a2.Split('.')) { v = GetMember(st ?? v.GetType(), v, n); st = null; }
+                    Engine.Output(a1 + " " + a2 + " = " + (v is System.Collections.IEnumerable e && !(v is string) ? string.Join(", ", e.Cast<object>()) : v));
+                    break;
+                }
             case "show": Show(a1); break;
             default: Engine.Output("unknown command: " + cmd); break;
         }
@@ -119,21 +132,23 @@ quit";
     }
 
     /// <summary>An active object of the scene by name ("name#i" picks the i-th of several).</summary>
-    public static GameObject Object(string spec)
+    public static GameObject Object(string spec) => Find(spec, false) ?? throw new Exception("no active object " + spec);
+    static GameObject Find(string spec, bool inactive)
     {
         var (name, i) = Indexed(spec);
-        var all = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).ToArray();
-        if (all.Length <= i) throw new Exception("no active object " + spec);
-        return all[i];
+        var all = (inactive ? Engine.SceneObjects : UnityEngine.Object.FindObjectsOfType<GameObject>()).Where(g => g.name == name).ToArray();
+        return all.Length <= i ? null : all[i];
     }
 
-    /// <summary>An active component by type name ("Type#i" picks the i-th).</summary>
-    public static Component Component(string spec)
+    /// <summary>A component by type name ("Type#i" picks the i-th): an active one, else one on a hidden object (as a script's reference reaches it).</summary>
+    public static Component Component(string spec) => Component(spec, true);
+    static Component Component(string spec, bool required)
     {
         var (name, i) = Indexed(spec);
         var all = UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.GetType().Name == name).ToArray();
-        if (all.Length <= i) throw new Exception("no active component " + spec);
-        return all[i];
+        if (all.Length <= i) all = all.Concat(Engine.SceneObjects.Where(g => !g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).Where(c => c.GetType().Name == name)).ToArray();
+        if (all.Length <= i && required) throw new Exception("no component " + spec);
+        return all.Length <= i ? null : all[i];
     }
 
     static object Convert(string s, Type t)
@@ -142,6 +157,9 @@ quit";
         if (t.IsEnum) return Enum.Parse(t, s, true);
         if (t == typeof(GameObject)) return Object(s);
         if (typeof(Component).IsAssignableFrom(t)) return Object(s).GetComponent(t);
+        if (t.IsArray) { var parts = s.Split(',', StringSplitOptions.RemoveEmptyEntries); var a = Array.CreateInstance(t.GetElementType(), parts.Length); for (int i = 0; i < parts.Length; i++) a.SetValue(Convert(parts[i], t.GetElementType()), i); return a; }
+        if (typeof(UnityEngine.Object).IsAssignableFrom(t)) return Resources.Load(s, t);
+        if (typeof(Delegate).IsAssignableFrom(t)) { int d = s.LastIndexOf('.'); var target = Component(s.Substring(0, d)); return Delegate.CreateDelegate(t, target, s.Substring(d + 1)); }
         if (t == typeof(Vector3)) { var v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0); }
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
@@ -154,6 +172,17 @@ quit";
             if (f != null) { f.SetValue(target, Convert(value, f.FieldType)); return; }
             var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
             if (p != null) { p.SetValue(target, Convert(value, p.PropertyType)); return; }
+        }
+        throw new Exception("no member " + name);
+    }
+
+    static object GetMember(Type t, object target, string name)
+    {
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        for (; t != null; t = t.BaseType)
+        {
+            if (t.GetField(name, all | BindingFlags.DeclaredOnly) is FieldInfo f) return f.GetValue(target);
+            if (t.GetProperty(name, all | BindingFlags.DeclaredOnly) is PropertyInfo p) return p.GetValue(target);
         }
         throw new Exception("no member " + name);
     }

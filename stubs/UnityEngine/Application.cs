@@ -103,6 +103,7 @@ namespace UnityEngine
         static Object Placeholder(string name, Type type)
         {
             if (type == typeof(Object) || type == typeof(GameObject)) { using (Engine.Building()) return new GameObject(name); }
+            if (type == typeof(Material)) return new Material { name = name };
             if (type != typeof(Sprite) && !Gives(type, typeof(Texture2D))) return type == typeof(AudioClip) ? AudioClip.Create(name, 2 * 44100, 1, 44100, false) : null;
             var tex = new Texture2D(100, 100) { name = name };
             return type == typeof(Sprite) ? Named(Sprite.Create(tex, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f)), name) : tex;

@@ -154,7 +154,8 @@ namespace UnityEngine
             if (!mb._destroyed) CallByName(mb, name, arg);
         }
 
-        internal static void Activate(Component c)
+        /// <summary>Wakes and enables a component added inside Building() to a live object (the example's add command).</summary>
+        public static void Activate(Component c)
         {
             if (c._destroyed) return;
             if (c is Collider2D col) { if (!s_colliders.Contains(col)) s_colliders.Add(col); return; }

@@ -225,7 +225,7 @@ namespace UnityEngine
             AttachComponent(c);
             foreach (RequireComponent rq in t.GetCustomAttributes(typeof(RequireComponent), true))
                 if (rq.m_Type0 != null && GetComponent(rq.m_Type0) == null) AddComponent(rq.m_Type0);
-            if (_wasActive) Engine.Activate(c);
+            if (_wasActive && !Engine.IsBuilding) Engine.Activate(c);
             return c;
         }
 
