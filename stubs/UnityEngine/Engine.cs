@@ -465,7 +465,7 @@ namespace UnityEngine
             s_roots.Clear(); s_behaviours.Clear(); s_startQueue.Clear(); s_coroutines.Clear(); s_destroy.Clear();
             s_invokes.Clear(); s_colliders.Clear(); s_contacts.Clear(); s_pendingScene = null; s_pendingOp = null;
             while (s_posted.TryDequeue(out _)) { }
-            ActiveScene = "";
+            ActiveScene = ""; s_lastFrame = -1;
         }
     }
 
