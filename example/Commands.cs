@@ -22,6 +22,7 @@ drag <object>[#i] <dx> [dy]           drag an object (begin, drag, end)
 add <object> <Component> [field=value ...]   put a component on a named object and set fields
 set <Component>[#i] <field> <value>   set a field or property
 wait <seconds>                        run frames for that long
+scene <name>                          open a scene (as a build starting there would)
 show [object]                         every active object with its texts, sprites and values
 quit";
 
@@ -38,6 +39,7 @@ quit";
             case "quit": return false;
             case "help": Engine.Output(Help); break;
             case "wait": Engine.Run(float.Parse(a1, CultureInfo.InvariantCulture)); break;
+            case "scene": UnityEngine.SceneManagement.SceneManager.LoadScene(a1); Engine.Run(0.05f); break;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(a1, true)); Engine.Run(0.05f); break;
             case "call":
                 {

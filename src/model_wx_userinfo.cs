@@ -35,6 +35,7 @@ public class callback_model_wx_userinfo
     public int ISVIP { get; set; }
     public string STARTTIME { get; set; }
     public string ENDTIME { get; set; }
+    public string ORG_ID { get; set; }
     public string ORG_NAME { get; set; }
     public string CLASS_NAME { get; set; }
     public string JOIN_TIME { get; set; }

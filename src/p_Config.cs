@@ -55,6 +55,7 @@ public class p_Config : MonoBehaviour
     public static string data_wx_userinfo = "js_wx_userinfo.json";
     public static string data_res = "js_res.json";
     public static string data_data = "js_data.json";
+    public static string data_teaList = "js_res_tea.json";
     public static string data_res_kaoji = "js_res_kaoji.json";
     public static string data_data_kaoji = "js_data_kaoji.json";
     public static string data_res_video = "js_res_video.json";

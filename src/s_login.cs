@@ -92,6 +92,8 @@ public class s_login : MonoBehaviour {
                     userModel.wx_userClassName = wxInfo.CLASS_NAME;
                     userModel.wx_userOrgName = wxInfo.ORG_NAME;
                     userModel.wx_userJoinTime = wxInfo.JOIN_TIME;
+                    p_GlobalVariable.GV_jigouID = wxInfo.ORG_ID;
+                    p_GlobalVariable.GV_jigouName = wxInfo.ORG_NAME;
                     if (Convert.ToInt32(wxInfo.ISVIP) == 1) { //Vip用户
 
                         userModel.wx_vipStartTime = wxInfo.STARTTIME;
@@ -418,7 +420,7 @@ public class s_login : MonoBehaviour {
         } else {
             pTool.tWriteFileContent(p_Config.data_res, JsonMapper.ToJson(_model.resList));
             pTool.tWriteFileContent(p_Config.data_data, JsonMapper.ToJson(listdata));
-            Invoke("_gotoNewScene", 0.5f);
+            Invoke("_getData_res_video", 0.5f);
         }
     }
 
@@ -431,7 +433,6 @@ public class s_login : MonoBehaviour {
         para_login.Add(new String[] { "ORG_ID", p_GlobalVariable.GV_jigouID });
         StartCoroutine(wwwHttp("findMediaInfo.do", para_login, delegate (DownloadHandler www) {
             model_video_list mv = JsonMapper.ToObject<model_video_list>(www.text);
-            pTool.tDeleteLostFile(mv);
             if (mv.result == "01") {
                 pTool.tWriteFileContent(p_Config.data_res_video, JsonMapper.ToJson(mv.resList));
                 base.Invoke("_getData_res_video_jiemu", 0.1f);
@@ -451,15 +452,61 @@ public class s_login : MonoBehaviour {
         para_login.Add(new String[] { "ORG_ID", p_GlobalVariable.GV_jigouID });
         StartCoroutine(wwwHttp("findJMMediaInfo.do", para_login, delegate (DownloadHandler www) {
             model_video_list mv = JsonMapper.ToObject<model_video_list>(www.text);
-            pTool.tDeleteLostFile(mv);
+            // 两种视频下载在同一目录，按两个列表一起清理
+            List<model_video> all = JsonMapper.ToObject<List<model_video>>(pTool.tReadFileContent(p_Config.data_res_video));
+            all.AddRange(mv.resList);
+            pTool.tDeleteLostFile(new model_video_list { resList = all });
             if (mv.result == "01") {
                 pTool.tWriteFileContent(p_Config.data_res_video_jiemu, JsonMapper.ToJson(mv.resList));
-                base.Invoke("_gotoNewScene", 0.1f);
+                base.Invoke("_getData_teaList", 0.1f);
             } else {
                 alert("请求异常");
                 Debug.Log("请求异常");
             }
             return;
+        }, null));
+    }
+
+    /// <summary>
+    /// 获取机构的老师（班级、学生）列表
+    /// </summary>
+    private void _getData_teaList() {
+        alert("正在更新班级信息...");
+        List<String[]> para_login = new List<String[]>();
+        para_login.Add(new String[] { "ORG_ID", p_GlobalVariable.GV_jigouID });
+        StartCoroutine(wwwHttp("findTeaInfo.do", para_login, delegate (DownloadHandler www) {
+            model_teaList mt = JsonMapper.ToObject<model_teaList>(www.text);
+            if (mt.result == "0") {
+                pTool.tWriteFileContent(p_Config.data_teaList, JsonMapper.ToJson(mt.teaList));
+                base.Invoke("_getData_res_kaoji", 0.1f);
+            } else {
+                alert("请求异常");
+            }
+        }, null));
+    }
+    /// <summary>
+    /// 获取考级资源数据，每个班级每首考级曲目没有本地记录的补一条
+    /// </summary>
+    private void _getData_res_kaoji() {
+        alert("正在更新考级资源...");
+        List<String[]> para_login = new List<String[]>();
+        para_login.Add(new String[] { "ORG_ID", p_GlobalVariable.GV_jigouID });
+        StartCoroutine(wwwHttp("findKaojiInfo.do", para_login, delegate (DownloadHandler www) {
+            model_sound_kaoji mk = JsonMapper.ToObject<model_sound_kaoji>(www.text);
+            if (mk.result == "01") {
+                pTool.tWriteFileContent(p_Config.data_res_kaoji, JsonMapper.ToJson(mk.resList));
+                List<model_data_kaoji> dk = pTool.tCheckPath(p_Config.data_data_kaoji, 1) ?
+                    JsonMapper.ToObject<List<model_data_kaoji>>(pTool.tReadFileContent(p_Config.data_data_kaoji)) : new List<model_data_kaoji>();
+                foreach (var tea in JsonMapper.ToObject<List<model_teacher>>(pTool.tReadFileContent(p_Config.data_teaList)))
+                    foreach (var cls in tea.classList)
+                        foreach (var res in mk.resList)
+                            if (!dk.Exists(d => d.CLASS_ID == cls.CLASS_ID && d.RES_ID == res.RES_ID))
+                                dk.Add(new model_data_kaoji { CLASS_ID = cls.CLASS_ID, RES_ID = res.RES_ID, ISSTORE = "N" });
+                pTool.tWriteFileContent(p_Config.data_data_kaoji, JsonMapper.ToJson(dk));
+                base.Invoke("_gotoNewScene", 0.1f);
+            } else {
+                alert("请求异常");
+            }
         }, null));
     }
 

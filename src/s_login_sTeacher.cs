@@ -23,7 +23,7 @@ public class s_login_sTeacher : MonoBehaviour {
     }
     
     private void _initData() {
-        string d_str = "";
+        string d_str = pTool.tReadFileContent(p_Config.data_teaList);
         List<model_teacher> teacherDatas = JsonMapper.ToObject<List<model_teacher>>(d_str);
         if (teacherDatas.Count > 0) {
             for (int i = 0; i < teacherDatas.Count; i++) {

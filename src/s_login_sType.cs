@@ -22,6 +22,7 @@ public class s_login_sType : MonoBehaviour {
         try {
             _txtName.text = string.Format("{0}/{1}/{2}", p_GlobalVariable.GV_jigouName,
                 p_GlobalVariable.GV_curTeacher.TEA_NAME, p_GlobalVariable.GV_curClass.CLASS_NAME);
+            base.Invoke("_initData", 0.1f);
         } catch (System.Exception ex) {
             Debug.Log(ex.Message);
             base.Invoke("_goBackScene", 0.2f);

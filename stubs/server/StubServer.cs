@@ -156,6 +156,10 @@ public sealed class StubServer
             case "pc/findresinfo.do": return Songs();
             case "findmediainfo.do": return List("videos.json");
             case "findjmmediainfo.do": return List("jmvideos.json");
+            case "findkaojiinfo.do": return List("kaoji.json");
+            case "findteainfo.do":
+                // The organisation's teachers with their classes and students; an unknown one has none.
+                return new { result = "0", teaList = (ReadList("teachers.json") as JsonObject)?[Get(p, "ORG_ID")]?.DeepClone() ?? new JsonArray() };
             default: return null;
         }
     }
@@ -173,7 +177,7 @@ public sealed class StubServer
         {
             result = "01", WX_NICKNAME = Get(p, "WX_NICKNAME"), WX_HEADIMG = Get(p, "WX_HEADIMG"),
             ISVIP = 0, STARTTIME = "", ENDTIME = "",
-            ORG_NAME = Field("ORG_NAME"), CLASS_NAME = Field("CLASS_NAME"), JOIN_TIME = Field("JOIN_TIME"),
+            ORG_ID = Field("ORG_ID"), ORG_NAME = Field("ORG_NAME"), CLASS_NAME = Field("CLASS_NAME"), JOIN_TIME = Field("JOIN_TIME"),
         };
     }
 
