@@ -174,7 +174,7 @@ quit";
             switch (c)
             {
                 case Text t: sb.Append(" text=\"").Append(t.text).Append('"'); if (t.color != Color.black && t.color != Color.white) sb.Append(" color=").Append(t.color); break;
-                case Image i: if (i.sprite != null) sb.Append(" sprite=").Append(i.sprite.name); if (!i.enabled) sb.Append(" (hidden)"); break;
+                case Image i: if (i.sprite != null) sb.Append(" sprite=").Append(i.sprite.name); if (i.color != Color.white) sb.Append(" color=").Append(i.color); if (!i.enabled) sb.Append(" (hidden)"); break;
                 case InputField f: sb.Append(" input=\"").Append(f.text).Append('"'); break;
                 case Slider s: sb.Append(" slider=").Append(s.value.ToString(CultureInfo.InvariantCulture)); break;
                 case Dropdown d: sb.Append(" dropdown=").Append(d.value).Append(" [").Append(string.Join(",", d.options.Select(o => o.text))).Append(']'); break;

@@ -128,8 +128,8 @@ public class pref_bluetooth : MonoBehaviour
     {
 
         obj = GameObject.Instantiate(bluetooth_item) as GameObject;
-        // Shading follows the list count at the moment the row is added, not this row's own index.
-        if (s_bluetooth.bluetooth_list.Count % 2 == 0)
+        // The new row is the list's last entry: it is shaded by that index, as load_data_all does.
+        if ((s_bluetooth.bluetooth_list.Count - 1) % 2 == 0)
         {
             obj.GetComponent<Image>().color = new Color(0.75f, 0.75f, 0.75f);
         }

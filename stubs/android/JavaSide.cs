@@ -112,18 +112,19 @@ namespace AndroidStandIn
             int scan = ++_scan;
             _scanning = true;
             Answer("OnFindDevice", "1");
-            var devices = Devices();
-            for (int i = 0; i <= devices.Length; i++)
-            {
-                var d = i < devices.Length ? devices[i] : null;
-                UnityPlayer.Later(ScanStep * (i + 1), () =>
-                {
-                    if (scan != _scan || !_scanning) return;
-                    if (d != null) Answer("GetBluetoothDevice", d[0] + ";" + d[1]);
-                    else { _scanning = false; Answer("OnFindDevice", "2"); }
-                });
-            }
+            // A connected drum kit no longer advertises, so a scan does not find it.
+            var devices = Devices().Where(d => !string.Equals(d[1], _connected, StringComparison.OrdinalIgnoreCase)).ToArray();
+            Found(scan, devices, 0);
         }
+
+        // One device every ScanStep, each step scheduled by the one before, so the end ("2") never overtakes a device.
+        void Found(int scan, string[][] devices, int i) => UnityPlayer.Later(ScanStep, () =>
+        {
+            if (scan != _scan || !_scanning) return;
+            if (i == devices.Length) { _scanning = false; Answer("OnFindDevice", "2"); return; }
+            Answer("GetBluetoothDevice", devices[i][0] + ";" + devices[i][1]);
+            Found(scan, devices, i + 1);
+        });
 
         public void CancelFindDevice()
         {
