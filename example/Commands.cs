@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public static class Commands
 {
     public const string Help =
-@"call <Component>[#i] <method> [arg]   call a public method (a button wired in the scene)
+@"call <Component>[#i] <method> [arg...] call a public method (a button wired in the scene)
 click <object>[#i]                    click the object's Button
 key <KeyCode>                         press and release a key
 type <object>[#i] <text>              type into an InputField (or set a Dropdown's value)
@@ -44,8 +44,9 @@ quit";
                     var c = Component(a1);
                     var ms = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == a2).ToArray();
                     string arg = parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : null;
-                    var m = ms.FirstOrDefault(x => x.GetParameters().Length == (arg == null ? 0 : 1)) ?? throw new Exception("no method " + a2);
-                    object[] args = arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+                    var m = ms.FirstOrDefault(x => x.GetParameters().Length == (arg == null ? 0 : 1)) ?? ms.FirstOrDefault(x => x.GetParameters().Length == parts.Count - 3) ?? throw new Exception("no method " + a2);
+                    var ps = m.GetParameters();
+                    object[] args = arg == null ? null : ps.Length > 1 ? ps.Select((p, i) => Convert(parts[3 + i], p.ParameterType)).ToArray() : new[] { Convert(arg, ps[0].ParameterType) };
                     var r = m.Invoke(c, args);
                     if (r is System.Collections.IEnumerator it && c is MonoBehaviour mb) mb.StartCoroutine(it);
                     break;

@@ -128,7 +128,7 @@ public class p_Config : MonoBehaviour
                 resout = "yf_RG";
                 break;
             case "31":
-                resout = "yf_Jiemu3a";
+                resout = "yf_Jiemu31";
                 break;
             case "33":
                 resout = "yf_Jiemu33";

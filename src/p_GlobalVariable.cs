@@ -43,14 +43,16 @@ public class p_GlobalVariable
     public static bool isVip = false;//是否是VIPs
 
     //小木鱼浏览页面数据点选状态（全局变量）
-    public static List<_connectDurm> _listConnectDurm { get; set; }
+    //未建时读课堂连着的鼓：js_data_durm.json（p_Config.data_drumConn）
+    static List<_connectDurm> _connDurm;
+    public static List<_connectDurm> _listConnectDurm { get { if (_connDurm == null) _connDurm = LitJson.JsonMapper.ToObject<List<_connectDurm>>(pTool.tReadFileContent(p_Config.data_drumConn)); return _connDurm; } set { _connDurm = value; } }
     //结果返回
     public static List<_connectDurm> _listSelectConnDurm { get; set; }
     //结果返回处理
     public static List<_connectDurm> _get_listSelectConnDurm()
     {
         // Rebuilds the selection list on every call from the items whose durmState is 1, in the
-        // order of _listConnectDurm. _listConnectDurm must be set first, or the foreach throws.
+        // order of _listConnectDurm, which comes from js_data_durm.json unless a scene set it.
         _listSelectConnDurm = new List<_connectDurm>();
         foreach (var item in _listConnectDurm)
         {

@@ -34,6 +34,7 @@ public class p_btnTack_pk : MonoBehaviour
     /// </summary>
     public void OnClickAni(string _drumID)
     {
+        _stuID = _drumID;
         //设置跳动动画
         Sequence sq1 = DOTween.Sequence();
         // The pad moves to local y -30 in 0.1 s and back to 0 in the next 0.1 s. Over the same 0.2
@@ -67,7 +68,6 @@ public class p_btnTack_pk : MonoBehaviour
                 // drum from counting this note again.
                 _t_yf._durmIDList.Add(_drumID);
                 callback_Perfetcts_more(_stuID, _key, this.gameObject, _listTrigger[i]);
-                _listTrigger.Remove(_listTrigger[i]);
                 _isok = true;
                 break;
             }

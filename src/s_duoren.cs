@@ -32,7 +32,7 @@ public class s_duoren : MonoBehaviour
     public List<GameObject> listmodel;
 
     public GameObject _jiesuanPanel;
-    public List<p_btnTack> _btnTackList;
+    public List<p_btnTack_pk> _btnTackList;
 
     private bool isQuanjuStart = false;
     private bool isStart = false;
@@ -122,9 +122,8 @@ public class s_duoren : MonoBehaviour
             txtName.text = string.Format("链接人数：{0}人", p_GlobalVariable._listSelectConnDurm.Count);
             _initStuList();
 
-            foreach (p_btnTack track in _btnTackList)
+            foreach (p_btnTack_pk track in _btnTackList)
             {
-                track.type = 2;
                 // Every hit on a track reports the drum id, which drives the star animation and
                 // the score.
                 track.callback_Perfetcts_more = (string uid, string key, GameObject btn, GameObject yinfu) => _yinfuCallback_Perfect(uid, key, btn, yinfu);
@@ -222,13 +221,13 @@ public class s_duoren : MonoBehaviour
     }
 
 
-    void _track(string _durmID, string _key)
+    public void _track(string _durmID, string _key)
     {
-        foreach (p_btnTack btn in _btnTackList)
+        foreach (p_btnTack_pk btn in _btnTackList)
         {
             if (btn._key.Equals(_key))
             {
-                btn.OnClickAni();
+                btn.OnClickAni(_durmID);
                 break;
             }
         }

@@ -49,7 +49,7 @@ public class s_jiemu : MonoBehaviour
 
     public GameObject _jiesuanPanel;
 
-    public List<p_btnTack> _btnTackList;
+    public List<p_btnTack_pk> _btnTackList;
 
     //倒计时
     private float _daojishiTimes = 3.5f;
@@ -131,6 +131,8 @@ public class s_jiemu : MonoBehaviour
         {
             _curDurm = p_GlobalVariable._listSelectConnDurm[0];
             txtName.text = _curDurm.durmName;
+            foreach (p_btnTack_pk p in _btnTackList)
+                p.callback_Perfetcts_more = (string uid, string key, GameObject btn, GameObject yinfu) => _yinfuCallback_Perfect(key, btn, yinfu);
 
             if (p_GlobalVariable.GV_CurDifficulty == 1)
             {
@@ -195,11 +197,11 @@ public class s_jiemu : MonoBehaviour
     private void _track(string _durmID, string key)
     {
         // Only the first button whose _key matches plays its animation.
-        foreach (p_btnTack p in this._btnTackList)
+        foreach (p_btnTack_pk p in this._btnTackList)
         {
             if (p._key.Equals(key))
             {
-                p.OnClickAni();
+                p.OnClickAni(_durmID);
                 break;
             }
 
