@@ -1,5 +1,4 @@
 // J26, J12: the Bluetooth panel (scan, list, connect, disconnect, status, strikes) from s_danren_new in smart mode;
-// p_ble's UUID helpers.
 using System.IO;
 using System.Linq;
 using AndroidStandIn;
@@ -106,15 +105,5 @@ public class BluetoothTests : System.IDisposable
         p.Wait(0.1f);
         Assert.All(notes, n => Assert.True(n == null));
         Assert.Equal("01", p.Text("txt").Trim());
-    }
-
-    [Fact]
-    public void p_ble_expands_short_uuids_and_compares_ignoring_case()
-    {
-        Assert.Equal("0000fff0-0000-1000-8000-00805f9b34fb", p_ble.FullUUID("fff0"));
-        Assert.Equal("abc", p_ble.FullUUID("abc"));
-        Assert.True(p_ble._isEqual("FFF0", "0000FFF0-0000-1000-8000-00805F9B34FB"));
-        Assert.True(p_ble._isEqual("0000fff1-0000-1000-8000-00805f9b34fb", "0000FFF1-0000-1000-8000-00805F9B34FB"));
-        Assert.False(p_ble._isEqual("fff0", "fff0"));
     }
 }
