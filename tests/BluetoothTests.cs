@@ -1,4 +1,4 @@
-// J26, J12: the Bluetooth panel (scan, list, connect, disconnect, status, strikes) from s_danren_new in smart mode;
+// J26, J12: the Bluetooth panel (scan, list, connect, disconnect, status, strikes) from s_danren_new in smart mode.
 using System.IO;
 using System.Linq;
 using AndroidStandIn;
