@@ -20,7 +20,7 @@ java <object> <method> [arg]          a Java callback (UnitySendMessage)
 strike <data>                         the Bluetooth drum sends data (OnDisPlayData)
 drag <object>[#i] <dx> [dy]           drag an object (begin, drag, end)
 add <object> <Component> [field=value ...]   put a component on a named object and set fields
-set <Component>[#i] <field> <value>   set a field or property
+set <Component>[#i] <field> <value>   set a field or property (or a game class's static one)
 wait <seconds>                        run frames for that long
 show [object]                         every active object with its texts, sprites and values
 quit";
@@ -92,7 +92,12 @@ quit";
                     go.SetActive(!go.activeSelf); go.SetActive(!go.activeSelf);
                     break;
                 }
-            case "set": SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
+            case "set":
+                // a static member of a game class (p_GlobalVariable, p_Config) when no such component is active
+                if (!UnityEngine.Object.FindObjectsOfType<Component>().Any(c => c.GetType().Name == Indexed(a1).name) && typeof(p_Config).Assembly.GetType(a1) is Type st)
+                    SetMember(null, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "", st);
+                else SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "");
+                break;
             case "show": Show(a1); break;
             default: Engine.Output("unknown command: " + cmd); break;
         }
@@ -146,13 +151,13 @@ quit";
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 
-    static void SetMember(object target, string name, string value)
+    static void SetMember(object target, string name, string value, Type type = null)
     {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
+        for (var t = type ?? target.GetType(); t != null; t = t.BaseType)
         {
             var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
             if (f != null) { f.SetValue(target, Convert(value, f.FieldType)); return; }
-            var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly);
             if (p != null) { p.SetValue(target, Convert(value, p.PropertyType)); return; }
         }
         throw new Exception("no member " + name);

@@ -50,7 +50,8 @@ public class p_GlobalVariable
     public static List<_connectDurm> _get_listSelectConnDurm()
     {
         // Rebuilds the selection list on every call from the items whose durmState is 1, in the
-        // order of _listConnectDurm. _listConnectDurm must be set first, or the foreach throws.
+        // order of _listConnectDurm. 还没有鼓列表时（微信登录一路）先建一只就绪的鼓。
+        if (_listConnectDurm == null) _init_listConnectDurm();
         _listSelectConnDurm = new List<_connectDurm>();
         foreach (var item in _listConnectDurm)
         {
@@ -60,6 +61,26 @@ public class p_GlobalVariable
             }
         }
         return _listSelectConnDurm;
+    }
+    //一只鼓（编号 durm0，状态 1 就绪）
+    public static void _init_listConnectDurm()
+    {
+        _listConnectDurm = new List<_connectDurm>();
+        for (int i = 0; i < 1; i++)
+        {
+            _connectDurm _durm = new _connectDurm();
+            _durm.durmID = "durm" + i;
+            _durm.durmName = "durm" + i;
+            _durm.durmScore = 0;
+            _durm.durmLianji =0;
+            _durm.durmMaxLianji =0;
+            _durm.durmMiss =0;
+            _durm.durmPerfect =0;
+            _durm.durmOrder =0;
+            _durm.durmLev = 0;
+            _durm.durmState = 1;
+            _listConnectDurm.Add(_durm);
+        }
     }
     public static string page_types { get; set; }
     public static int page_index { get; set; }

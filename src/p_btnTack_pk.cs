@@ -2,8 +2,8 @@
  * Judges hits for one lane of the head-to-head layout, where several drums can strike the same
  * note. Trigger enter and exit mark each pref_yinfu as inside or outside the perfect zone and keep
  * it in _listTrigger. OnClickAni receives the striking drum's ID, animates the pad and track, and
- * credits the first matching in-zone note that this drum has not yet hit. It then passes _stuID,
- * _key, this pad and the note to callback_Perfetcts_more. The drum ID is stored on the note, so
+ * credits the first matching in-zone note that this drum has not yet hit. It then passes _stuID
+ * (set to the striking drum's ID), _key, this pad and the note to callback_Perfetcts_more. The drum ID is stored on the note, so
  * each drum counts once per note while other drums can still score on it.
  */
 using System;
@@ -34,6 +34,7 @@ public class p_btnTack_pk : MonoBehaviour
     /// </summary>
     public void OnClickAni(string _drumID)
     {
+        _stuID = _drumID;
         //设置跳动动画
         Sequence sq1 = DOTween.Sequence();
         // The pad moves to local y -30 in 0.1 s and back to 0 in the next 0.1 s. Over the same 0.2

@@ -34,7 +34,7 @@ public class s_danren : MonoBehaviour
   public GameObject _GOperfect;
   public GameObject _GOlianji;
   public GameObject _jiesuanPanel;
-  public List<p_btnTack> _btnTackList;
+  public List<p_btnTack_pk> _btnTackList;
   public pref_line img_paizi;
   private GameObject _daojishiObj;
   private float _daojishiTimes = 3.5f;
@@ -87,8 +87,13 @@ public class s_danren : MonoBehaviour
   {
     try
     {
-      _curDurm = p_GlobalVariable._listSelectConnDurm[0];
+      _curDurm = p_GlobalVariable._get_listSelectConnDurm()[0];
       txtName.text = _curDurm.durmName; 
+      // 按键击中 pref_yinfu 音符后交给本场景的 perfect 处理
+      foreach (p_btnTack_pk item in _btnTackList)
+      {
+        item.callback_Perfetcts_more = (string uid, string key, GameObject btn, GameObject yinfu) => _yinfuCallback_Perfect(key, btn, yinfu);
+      }
       // Difficulty 1, 2 and 3 choose chart J, P or K. Any other value leaves _midiPath null.
       if (p_GlobalVariable.GV_CurDifficulty ==1)
 		  {
@@ -119,11 +124,11 @@ public class s_danren : MonoBehaviour
 
   void _track(string _durmID,string key)
   {
-    foreach (p_btnTack item in _btnTackList)
+    foreach (p_btnTack_pk item in _btnTackList)
     {
       if(item._key.Equals(key))
       {
-        item.OnClickAni();
+        item.OnClickAni(_durmID);
         break;
       }
     }

@@ -189,8 +189,8 @@ public class s_danren_new_test : MonoBehaviour
     {
         if (start && !p_mp3Play.pause)
         {
-            //如果音乐播放完毕
-            if (_clip_mp3.time > 0f && !_clip_mp3.isPlaying)
+            //如果音乐播放完毕（播完时 time 已回到 0，只看 isPlaying）
+            if (!_clip_mp3.isPlaying)
             {
                 //游戏结束状态改成false
                 bleControl.showToast("game over..");

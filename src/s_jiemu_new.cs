@@ -124,8 +124,10 @@ public class s_jiemu_new : MonoBehaviour
             posLeft = line_left.localPosition;
             posRight = line_right.localPosition;
             posLine = line_lines.localPosition;
+            _curDurm = p_GlobalVariable._get_listSelectConnDurm()[0];
             foreach (var item in _btnTackList)
             {
+                item.callback_Misss = delegate { _showMiss(); };
                 // Every button's perfect callback goes to _showPerfect, which raises the combo
                 // count.
                 item.callback_Perfects = delegate(Transform _transParent)

@@ -42,22 +42,7 @@ public class s_login_jiemuku : MonoBehaviour       //节目库的登录界面
 
     void Awake()
     {
-        p_GlobalVariable._listConnectDurm = new List<_connectDurm>();
-        for (int i = 0; i < 1; i++)
-        {
-            _connectDurm _durm = new _connectDurm();
-            _durm.durmID = "durm" + i;
-            _durm.durmName = "durm" + i;
-            _durm.durmScore = 0;
-            _durm.durmLianji =0;
-            _durm.durmMaxLianji =0;
-            _durm.durmMiss =0;
-            _durm.durmPerfect =0;
-            _durm.durmOrder =0;
-            _durm.durmLev = 0;
-            _durm.durmState = 1;
-            p_GlobalVariable._listConnectDurm.Add(_durm);
-        }
+        p_GlobalVariable._init_listConnectDurm();
     }
 
     // Use this for initialization

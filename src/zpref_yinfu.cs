@@ -67,5 +67,13 @@ public class zpref_yinfu : MonoBehaviour {
           
 
         }
+        // 和 zpref_line 一样，过了屏幕底部（y -50）就算过去了：没进过按键（state 0）的音符报一次 callback_Miss；
+        // 按键已经判过的（-1）不再报，所以每个 miss 只算一次
+        if (_curPos.y < -50 && state == 0)
+        {
+            state = -1;
+            if (callback_Miss != null) callback_Miss();
+            Destroy(gameObject, 0.2f);
+        }
     }
 }
