@@ -123,6 +123,7 @@ public partial class SceneBuilder
         });
         Table("s_danren_test", b =>
         {
+            CurSong();
             b.Lanes("_track");
             b.Root("BluetoothController").AddComponent<BluetoothController>();
             var clip = b.Obj("_clip_mp3", null, typeof(AudioSource)).GetComponent<AudioSource>();
