@@ -20,7 +20,7 @@ java <object> <method> [arg]          a Java callback (UnitySendMessage)
 strike <data>                         the Bluetooth drum sends data (OnDisPlayData)
 drag <object>[#i] <dx> [dy]           drag an object (begin, drag, end)
 add <object> <Component> [field=value ...]   put a component on a named object (made under Canvas when missing), set fields
-set <Component>[#i] <field> <value>   set a field or property (lists a,b,c; assets from Resources; Component.method)
+set <Component>[#i] <field> <value>   set a field or property (lists a,b,c; assets from Resources; Component.method; or a game class's static one)
 get <Component>[#i]|<Type> <member>[.member...]   print a value
 wait <seconds>                        run frames for that long
 scene <name>                          open a scene (as a build starting there would)
@@ -100,7 +100,12 @@ quit";
                     if (go.activeInHierarchy) foreach (var n in go.GetComponents<Component>().Except(before)) Engine.Activate(n);
                     break;
                 }
-            case "set": SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
+            case "set":
+                // a static member of a game class (p_GlobalVariable, p_Config) when no such component is active
+                if (!UnityEngine.Object.FindObjectsOfType<Component>().Any(c => c.GetType().Name == Indexed(a1).name) && typeof(p_Config).Assembly.GetType(a1) is Type st)
+                    SetMember(null, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "", st);
+                else SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "");
+                break;
             case "get":
                 {
                     object v = Component(a1, false);
@@ -167,13 +172,13 @@ quit";
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 
-    static void SetMember(object target, string name, string value)
+    static void SetMember(object target, string name, string value, Type type = null)
     {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
+        for (var t = type ?? target.GetType(); t != null; t = t.BaseType)
         {
             var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
             if (f != null) { f.SetValue(target, Convert(value, f.FieldType)); return; }
-            var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly);
             if (p != null) { p.SetValue(target, Convert(value, p.PropertyType)); return; }
         }
         throw new Exception("no member " + name);
