@@ -102,8 +102,8 @@ quit";
                 }
             case "set":
                 // a static member of a game class (p_GlobalVariable, p_Config) when no such component is active
-                if (!UnityEngine.Object.FindObjectsOfType<Component>().Any(c => c.GetType().Name == Indexed(a1).name) && typeof(p_Config).Assembly.GetType(a1) is Type st)
-                    SetMember(null, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "", st);
+                if (!UnityEngine.Object.FindObjectsOfType<Component>().Any(c => c.GetType().Name == Indexed(a1).name) && typeof(p_Config).Assembly.GetType(a1) is Type gt)
+                    SetMember(null, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "", gt);
                 else SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "");
                 break;
             case "get":

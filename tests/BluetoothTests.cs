@@ -14,15 +14,12 @@ public class BluetoothTests : System.IDisposable
 
     static Play Open(string devices = Kits)
     {
-        var p = new Play("s_danren_new", before: dir =>
+        var p = RoundTests.Round("s_danren_new", 2, 1, RoundTests.Chart("30@9000"), more: dir =>
         {
             s_bluetooth.javaClass = null;
             s_bluetooth.bluetooth_list.Clear();
             BluetoothPlugin.ScanStep = 0.05; BluetoothPlugin.ConnectDelay = 0.1;
             Settings.BluetoothDevices = devices;
-            p_Config._moshi = 2;
-            Directory.CreateDirectory(Path.Combine(dir, "_datas/_users"));
-            File.WriteAllText(Path.Combine(dir, "_datas/_users", p_Config.data_wx_userinfo), "{\"wx_nickName\":\"drummer\",\"wx_nickHead\":\"\"}");
         });
         p.Wait(0.6f);
         p.Do("click btn_ble");

@@ -10,7 +10,7 @@ using Xunit;
 public class RoundTests
 {
     // A chart: key@ms pairs, one track each.
-    static string Chart(params string[] notes) => JsonMapper.ToJson(new
+    internal static string Chart(params string[] notes) => JsonMapper.ToJson(new
     {
         _Name = "Test Song", _Speed = 120,
         _TrackList = notes.Select(n => new { _trackKey = n.Split('@')[0], _trackList = new[] { new { _yfTime = int.Parse(n.Split('@')[1]), _yfKey = n.Split('@')[0] } } }).ToArray()
@@ -26,9 +26,10 @@ public class RoundTests
         return m.ToArray();
     }
 
-    static Play Round(string scene, int moshi, int lev, string chart, string type = "LIANXI", RuntimePlatform pf = RuntimePlatform.Android) =>
+    internal static Play Round(string scene, int moshi, int lev, string chart, string type = "LIANXI", RuntimePlatform pf = RuntimePlatform.Android, Action<string> more = null) =>
         new Play(scene, pf, dir =>
         {
+            more?.Invoke(dir);
             p_Config._moshi = moshi;
             p_mp3Play.pause = false;
             p_GlobalVariable.GV_CurDifficulty = lev;

@@ -16,6 +16,8 @@ public class SoundListTests
         var p = new Play("s_soundlist", before: dir =>
         {
             p_GlobalVariable.isVip = vip;
+            p_GlobalVariable.isJiemuku = false;
+            p_Config._isDownLoad = false;
             p_GlobalVariable.page_types = "btn_type_kecheng";
             p_GlobalVariable.page_index = 1;
             p_GlobalVariable.page_saveStatu = true;

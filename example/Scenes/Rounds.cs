@@ -18,7 +18,7 @@ public partial class SceneBuilder
     // 直接打开时（没经过歌曲列表的 Go）：js_res.json 的第一首歌，难度 1
     static void CurSong()
     {
-        if (p_GlobalVariable.GV_CurSound == null)
+        if (p_GlobalVariable.GV_CurSound == null && pTool.tCheckPath(p_Config.data_res, 1))
             p_GlobalVariable.GV_CurSound = JsonMapper.ToObject<List<model_res>>(pTool.tReadFileContent(p_Config.data_res))[0];
         if (p_GlobalVariable.GV_CurDifficulty == 0) p_GlobalVariable.GV_CurDifficulty = 1;
     }

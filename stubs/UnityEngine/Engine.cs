@@ -445,7 +445,7 @@ namespace UnityEngine
             ActiveScene = name;
             Output("[scene] " + name);
             if (SceneBuilder == null) Debug.LogError("no scene builder installed");
-            else SceneBuilder(name);
+            else try { SceneBuilder(name); } catch (Exception e) { Debug.LogException(e); }
             Time.timeSinceLevelLoadStart = Time.time;
             SceneManagement.SceneManager.RaiseLoaded(name);
         }
