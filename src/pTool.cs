@@ -277,6 +277,8 @@ public class pTool : MonoBehaviour
         int difficulty = p_GlobalVariable.GV_CurDifficulty;
         string dataStr = pTool.tReadFileContent(p_Config.data_data);
         List<model_data> dataList = LitJson.JsonMapper.ToObject<List<model_data>>(dataStr);
+        //节目库没有成绩文件
+        if (dataList == null) { return; }
         bool isWrite = false;
         dataStr = string.Empty;
         // Only the first record with a matching RES_ID is considered, because of the break after

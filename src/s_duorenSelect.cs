@@ -62,6 +62,8 @@ public class s_duorenSelect : MonoBehaviour
     {
         string json = pTool.tReadFileContent(p_Config.data_wx_userinfo);
         model_wx_userinfo userInfo = JsonMapper.ToObject<model_wx_userinfo>(json);
+        //节目库登录没有微信用户文件
+        if (userInfo == null) { return; }
         user_name.text = userInfo.wx_nickName;
         // The badge is only switched on here, never off, so its scene default decides the non-VIP
         // look.

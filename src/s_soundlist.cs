@@ -191,6 +191,8 @@ public class s_soundlist : MonoBehaviour
 
         string str = pTool.tReadFileContent(p_Config.data_wx_userinfo);
         var tmodel = JsonMapper.ToObject<model_wx_userinfo>(str);
+        //节目库登录没有微信用户文件
+        if (tmodel == null) { return; }
         user_name.text = tmodel.wx_nickName;
         if (p_GlobalVariable.isVip)
         {

@@ -17,7 +17,7 @@ public class RoundTests
     });
 
     // A silent 8 kHz 8-bit mono WAV (the stand-in reads RIFF whatever the name).
-    static byte[] Wav(double seconds)
+    internal static byte[] Wav(double seconds)
     {
         int n = (int)(seconds * 8000);
         var m = new MemoryStream(); var w = new BinaryWriter(m);
