@@ -58,8 +58,6 @@ namespace UnityEngine
         public Material(Material source) { name = source.name; _props = new Dictionary<string, object>(source._props); }
         public void SetFloat(string prop, float v) => _props[prop] = v;
         public float GetFloat(string prop) => _props.TryGetValue(prop, out var v) && v is float f ? f : 0f;
-        public void SetColor(string prop, Color c) => _props[prop] = c;
-        public Color GetColor(string prop) => _props.TryGetValue(prop, out var v) && v is Color c ? c : Color.clear;
         public bool SetPass(int pass) { GL.s_pass = this; return true; }
     }
 
@@ -112,7 +110,6 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
         public float duration => _duration;
         public bool isPlaying => _playing && !_paused;
-        public bool isPaused => _playing && _paused;
 
         public void Play(bool withChildren = true)
         {
@@ -182,13 +179,13 @@ namespace UnityEngine
     public class AudioSource : MonoBehaviour
     {
         AudioClip _clip;
-        float _time, _oneShot;
+        float _time;
         bool _playing, _paused, _atEnd;
         public float volume = 1f, pitch = 1f;
         public bool loop, mute, playOnAwake = true;
 
         public AudioClip clip { get => _clip; set { if (!ReferenceEquals(_clip, value)) { Stop(); _clip = value; } } }
-        public bool isPlaying => (_playing && !_paused) || _oneShot > 0;
+        public bool isPlaying => _playing && !_paused;
         public float time
         {
             get => _time;
@@ -203,9 +200,7 @@ namespace UnityEngine
             _playing = true; _paused = _atEnd = false;
         }
         public void Pause() { if (_playing) _paused = true; }
-        public void UnPause() => _paused = false;
-        public void Stop() { _playing = _paused = _atEnd = false; _time = 0; _oneShot = 0; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) _oneShot = Math.Max(_oneShot, clip.length); }
+        public void Stop() { _playing = _paused = _atEnd = false; _time = 0; }
 
         void OnEnable() { if (playOnAwake) Play(); }
         void OnDisable() => Stop();
@@ -215,7 +210,6 @@ namespace UnityEngine
         void Update()
         {
             float dt = Time.deltaTime * pitch;
-            if (_oneShot > 0) _oneShot -= dt;
             if (!_playing || _paused || _clip == null) return;
             if (_atEnd) { Stop(); return; }
             float len = _clip.length;

@@ -29,25 +29,7 @@ namespace UnityEngine
         internal float _seconds;
         public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float _seconds;
-        public WaitForSecondsRealtime(float seconds) { _seconds = seconds; }
-    }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _p;
-        public WaitUntil(Func<bool> p) { _p = p; }
-        public override bool keepWaiting => !_p();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _p;
-        public WaitWhile(Func<bool> p) { _p = p; }
-        public override bool keepWaiting => _p();
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -254,7 +236,6 @@ namespace UnityEngine
                 if (cur is IEnumerator nested && !(cur is CustomYieldInstruction)) { co._stack.Push(nested); continue; }
                 co._wait = cur;
                 if (cur is WaitForSeconds w) co._until = Time.time + w._seconds;
-                else if (cur is WaitForSecondsRealtime wr) co._until = Time.realtimeSinceStartup + wr._seconds;
                 return;
             }
             co._done = true;
@@ -265,9 +246,7 @@ namespace UnityEngine
             switch (co._wait)
             {
                 case WaitForSeconds _: return phase == "update" && Time.time >= co._until;
-                case WaitForSecondsRealtime _: return phase == "update" && Time.realtimeSinceStartup >= co._until;
                 case WaitForFixedUpdate _: return phase == "fixed";
-                case WaitForEndOfFrame _: return phase == "end";
                 case YieldInstruction y: return phase == "update" && !y.KeepWaiting;
                 case CustomYieldInstruction c: return phase == "update" && !c.keepWaiting;
                 default: return phase == "update";
@@ -377,7 +356,6 @@ namespace UnityEngine
         public static void Step(float dt)
         {
             while (s_posted.TryDequeue(out var a)) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
-            Time.unscaledDeltaTime = dt;
             float sdt = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
             RunStarts();
             s_fixedAcc += sdt;
@@ -394,7 +372,6 @@ namespace UnityEngine
             Time.inFixed = false;
             Time.time = frameTime;
             Time.deltaTime = sdt;
-            Time.frameCount++;
             RunStarts();
             Input.BeginFrame();
             ForEachLive("Update");
@@ -402,7 +379,6 @@ namespace UnityEngine
             RunInvokes();
             ForEachLive("LateUpdate");
             ForEachLive("OnRenderObject");
-            RunCoroutines("end");
             foreach (var d in s_destroy.Where(d => d.time <= Time.time).ToArray()) { s_destroy.Remove(d); DestroyNow(d.obj); }
             Input.EndFrame();
             if (s_pendingScene != null) LoadPending();
@@ -446,7 +422,6 @@ namespace UnityEngine
             Output("[scene] " + name);
             if (SceneBuilder == null) Debug.LogError("no scene builder installed");
             else try { SceneBuilder(name); } catch (Exception e) { Debug.LogException(e); }
-            Time.timeSinceLevelLoadStart = Time.time;
             SceneManagement.SceneManager.RaiseLoaded(name);
         }
 
@@ -476,16 +451,11 @@ namespace UnityEngine
         internal static bool inFixed;
         public static float deltaTime { get => inFixed ? fixedDeltaTime : _dt; internal set => _dt = value; }
         static float _dt = 1f / 60;
-        public static float unscaledDeltaTime { get; internal set; } = 1f / 60;
         /// <summary>The project's time setting: 0.001 s a fixed step (s_danren, s_duoren, s_jiemu count steps as ms).</summary>
         public static float fixedDeltaTime { get; set; } = 0.001f;
         public static float fixedTime { get; internal set; }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => (float)Engine.s_clock.Elapsed.TotalSeconds;
-        internal static float timeSinceLevelLoadStart;
-        public static float timeSinceLevelLoad => time - timeSinceLevelLoadStart;
-        public static float unscaledTime => realtimeSinceStartup;
     }
 }

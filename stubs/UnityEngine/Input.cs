@@ -32,14 +32,11 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) => s_down.Contains(k);
         public static bool GetKeyUp(KeyCode k) => s_up.Contains(k);
         public static bool GetKey(KeyCode k) => s_held.Contains(k);
-        public static bool GetMouseButtonDown(int b) => false;
-        public static Vector3 mousePosition => Vector3.zero;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Engine.Output("[log] " + message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Engine.Output("[warning] " + message);
         public static void LogError(object message) => Engine.Output("[error] " + message);
         public static void LogException(Exception e) => Engine.Output("[exception] " + e);
@@ -48,7 +45,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
-        public bool isTrigger { get; set; } = true;
         internal struct Shape { public bool circle; public Vector2 c; public float r; public Vector2 half; }
         internal abstract Shape WorldShape();
         internal static bool Overlap(Shape a, Shape b)
@@ -72,19 +68,12 @@ namespace UnityEngine
         public Vector2 size { get; set; } = Vector2.one;
         internal override Shape WorldShape() => new Shape { c = Center, half = new Vector2(size.x * Scale.x / 2, size.y * Scale.y / 2) };
     }
-    public class Rigidbody2D : Component
-    {
-        public Vector2 velocity { get; set; }
-        public float gravityScale { get; set; } = 1;
-        public bool isKinematic { get; set; }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         internal bool _done;
         public bool isDone => _done;
         public float progress => _done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         internal override bool KeepWaiting => !_done;
     }
 }
@@ -95,14 +84,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => true;
     }
 
     public static class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
-        public static Scene GetActiveScene() => new Scene { name = Engine.ActiveScene };
         public static void LoadScene(string name) => Engine.RequestScene(name, null);
         public static void LoadScene(int index) => LoadScene(index.ToString());
         public static AsyncOperation LoadSceneAsync(string name)

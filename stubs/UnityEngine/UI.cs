@@ -57,14 +57,13 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
-        float _value, _min, _max = 1;
+        float _value, _max = 1;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get => _min; set { _min = value; Set(_value); } }
         public float maxValue { get => _max; set { _max = value; Set(_value); } }
         public float value { get => _value; set => Set(value); }
         void Set(float v)
         {
-            v = Mathf.Clamp(v, _min, _max);
+            v = Mathf.Clamp(v, 0, _max);
             if (_value == v) return;
             _value = v;
             onValueChanged.Invoke(v);
