@@ -148,22 +148,13 @@ namespace UnityEngine
 
         public static AudioClip FromFile(string path) => FromBytes(Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(path));
 
-        // WAV (RIFF) through NAudio.Core, anything else as MP3 through NLayer; null, with Unity's error, when neither reads.
+        // WAV (RIFF) through NAudio.Core, anything else as MP3 through the Mp3FileReader stand-in; null, with Unity's error, when neither reads.
         public static AudioClip FromBytes(string name, byte[] data)
         {
             try
             {
-                int rate, ch; double secs;
-                if (data.Length > 12 && Encoding.ASCII.GetString(data, 0, 4) == "RIFF")
-                {
-                    using var r = new NAudio.Wave.WaveFileReader(new MemoryStream(data));
-                    rate = r.WaveFormat.SampleRate; ch = r.WaveFormat.Channels; secs = r.TotalTime.TotalSeconds;
-                }
-                else
-                {
-                    using var m = new NLayer.MpegFile(new MemoryStream(data));
-                    rate = m.SampleRate; ch = m.Channels; secs = m.Duration.TotalSeconds;
-                }
+                using NAudio.Wave.WaveStream r = data.Length > 12 && Encoding.ASCII.GetString(data, 0, 4) == "RIFF" ? new NAudio.Wave.WaveFileReader(new MemoryStream(data)) : new NAudio.Wave.Mp3FileReader(new MemoryStream(data));
+                int rate = r.WaveFormat.SampleRate, ch = r.WaveFormat.Channels; double secs = r.TotalTime.TotalSeconds;
                 if (rate <= 0 || secs <= 0) throw new InvalidDataException("no audio frames");
                 return Create(name, (int)Math.Round(secs * rate), ch, rate, false);
             }
