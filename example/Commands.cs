@@ -174,23 +174,25 @@ quit";
 
     static void SetMember(object target, string name, string value, Type type = null)
     {
-        for (var t = type ?? target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, Convert(value, f.FieldType)); return; }
-            var p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (p != null) { p.SetValue(target, Convert(value, p.PropertyType)); return; }
-        }
-        throw new Exception("no member " + name);
+        var m = Member(type ?? target.GetType(), name, BindingFlags.Public);
+        if (m is FieldInfo f) f.SetValue(target, Convert(value, f.FieldType));
+        else if (m is PropertyInfo p) p.SetValue(target, Convert(value, p.PropertyType));
     }
 
-    static object GetMember(Type t, object target, string name)
+    static object GetMember(Type t, object target, string name) => Member(t, name, BindingFlags.Public | BindingFlags.NonPublic) switch
     {
-        const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        FieldInfo f => f.GetValue(target),
+        var p => ((PropertyInfo)p).GetValue(target),
+    };
+
+    // 沿基类找字段（公开或不公开），再找属性（按给的可见性）
+    static MemberInfo Member(Type t, string name, BindingFlags propVisibility)
+    {
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
         for (; t != null; t = t.BaseType)
         {
-            if (t.GetField(name, all | BindingFlags.DeclaredOnly) is FieldInfo f) return f.GetValue(target);
-            if (t.GetProperty(name, all | BindingFlags.DeclaredOnly) is PropertyInfo p) return p.GetValue(target);
+            if (t.GetField(name, all | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo f) return f;
+            if (t.GetProperty(name, all | propVisibility) is PropertyInfo p) return p;
         }
         throw new Exception("no member " + name);
     }
