@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,7 +13,7 @@ public partial class SceneBuilder
     {
         Table("s_duoren", b =>
         {
-            b.Song();
+            CurSong();
             b.Set("_parentLeft", b.Obj("list_left").GetComponent<RectTransform>());
             b.Set("_parentRight", b.Obj("list_right").GetComponent<RectTransform>());
             var mid = b.Obj("Panel_mid");
@@ -32,7 +31,7 @@ public partial class SceneBuilder
 
         Table("s_jiemu", b =>
         {
-            b.Song();
+            CurSong();
             var top = b.Obj("Panel_top");
             b.Set("txtScore", b.Text("txtScore", "", top.transform));
             var mid = b.Obj("Panel_mid");
@@ -43,10 +42,7 @@ public partial class SceneBuilder
             b.Set("_transRight", right.transform);
             b.Set("_GOlianji", b.Obj("_GOlianji", null, typeof(Text)));
             // 十一键音符模板放进 SpawnPool（按 p_Config._get_keyList_value 的名字取）；鼓垫在六个中间键的音道终点
-            var pool = b.Obj("yinfuPool", null, typeof(SpawnPool)).GetComponent<SpawnPool>();
-            foreach (var k in p_Config._keyList_jiemu)
-                pool._perPrefabPoolOptions.Add(new PrefabPool(b.Note(p_Config._get_keyList_value(k), k).transform));
-            b.Set("_SpawnPool", pool);
+            b.Pool("_SpawnPool", p_Config._keyList_jiemu.Select(k => b.Note(p_Config._get_keyList_value(k), k)).ToArray());
             float[] x = { -634, -374, -124, 124, 377, 630 };
             b.Set("_btnTackList", b.Pads(mid.transform, -568, p_Config._keyList, x));
             var end = b.Round().transform;
@@ -65,13 +61,6 @@ public partial class SceneBuilder
             b.Set("_model", model);
             b.Wire("btn_back", "_back");
         });
-    }
-
-    void Song()
-    {
-        if (p_GlobalVariable.GV_CurSound == null)
-            p_GlobalVariable.GV_CurSound = LitJson.JsonMapper.ToObject<List<model_res>>(pTool.tReadFileContent(p_Config.data_res))?.FirstOrDefault();
-        if (p_GlobalVariable.GV_CurDifficulty == 0) p_GlobalVariable.GV_CurDifficulty = 1;
     }
 
     // 一个带圆形触发器的 pref_yinfu 音符模板

@@ -19,7 +19,7 @@ public partial class SceneBuilder
     static void CurSong()
     {
         if (p_GlobalVariable.GV_CurSound == null && pTool.tCheckPath(p_Config.data_res, 1))
-            p_GlobalVariable.GV_CurSound = JsonMapper.ToObject<List<model_res>>(pTool.tReadFileContent(p_Config.data_res))[0];
+            p_GlobalVariable.GV_CurSound = JsonMapper.ToObject<List<model_res>>(pTool.tReadFileContent(p_Config.data_res)).FirstOrDefault();
         if (p_GlobalVariable.GV_CurDifficulty == 0) p_GlobalVariable.GV_CurDifficulty = 1;
     }
     static AudioClip Silent(string name) => AudioClip.Create(name, (int)(ClipSeconds * 44100), 1, 44100, false);
