@@ -20,7 +20,7 @@ java <object> <method> [arg]          a Java callback (UnitySendMessage)
 strike <data>                         the Bluetooth drum sends data (OnDisPlayData)
 drag <object>[#i] <dx> [dy]           drag an object (begin, drag, end)
 add <object> <Component> [field=value ...]   put a component on a named object (made under Canvas when missing), set fields
-set <Component>[#i] <field> <value>   set a field or property (lists a,b,c; assets from Resources; Component.method; or a game class's static one)
+set <Component>[#i] <field> <value>   set a field or property (lists a,b,c; assets from Resources; Component.method)
 get <Component>[#i]|<Type> <member>[.member...]   print a value
 wait <seconds>                        run frames for that long
 scene <name>                          open a scene (as a build starting there would)
@@ -44,6 +44,7 @@ quit";
             case "key": Input.PressKey(Enum.Parse<KeyCode>(a1, true)); Engine.Run(0.05f); break;
             case "call":
                 {
+                    NotPayAnswer(a2);
                     var c = Component(a1);
                     var ms = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == a2).ToArray();
                     string arg = parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : null;
@@ -69,7 +70,7 @@ quit";
                     else go.GetComponent<Text>().text = rest2 ?? "";
                     break;
                 }
-            case "java": AndroidStandIn.UnityPlayer.UnitySendMessage(a1, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
+            case "java": NotPayAnswer(a2); AndroidStandIn.UnityPlayer.UnitySendMessage(a1, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
             case "strike": if (!AndroidStandIn.BluetoothPlugin.Strike(string.Join(" ", parts.Skip(1)))) Engine.Output("[ble] no device connected"); break;
             case "drag":
                 {
@@ -100,12 +101,7 @@ quit";
                     if (go.activeInHierarchy) foreach (var n in go.GetComponents<Component>().Except(before)) Engine.Activate(n);
                     break;
                 }
-            case "set":
-                // a static member of a game class (p_GlobalVariable, p_Config) when no such component is active
-                if (!UnityEngine.Object.FindObjectsOfType<Component>().Any(c => c.GetType().Name == Indexed(a1).name) && typeof(p_Config).Assembly.GetType(a1) is Type gt)
-                    SetMember(null, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "", gt);
-                else SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : "");
-                break;
+            case "set": SetMember(Component(a1), a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
             case "get":
                 {
                     object v = Component(a1, false);
@@ -118,6 +114,13 @@ quit";
             default: Engine.Output("unknown command: " + cmd); break;
         }
         return true;
+    }
+
+    // 付款的回答只由支付替身给（它答未付），命令不能替它回答
+    static void NotPayAnswer(string method)
+    {
+        if (method.Contains("pay", StringComparison.OrdinalIgnoreCase) && method.Contains("callback", StringComparison.OrdinalIgnoreCase))
+            throw new Exception("refused: " + method + " is the payment's answer; only the pay stand-in gives it");
     }
 
     static List<string> Split(string line)
@@ -172,9 +175,9 @@ quit";
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 
-    static void SetMember(object target, string name, string value, Type type = null)
+    static void SetMember(object target, string name, string value)
     {
-        var m = Member(type ?? target.GetType(), name, BindingFlags.Public);
+        var m = Member(target.GetType(), name, BindingFlags.Public);
         if (m is FieldInfo f) f.SetValue(target, Convert(value, f.FieldType));
         else if (m is PropertyInfo p) p.SetValue(target, Convert(value, p.PropertyType));
     }

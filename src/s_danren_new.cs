@@ -152,6 +152,12 @@ public class s_danren_new : MonoBehaviour
             //Unity3D 控制分辨率
             Screen.SetResolution(1920, 1080, true);
             _getUserInfo();
+            // 蓝牙状态在各模式下都显示
+            panel_ble.GetComponent<pref_bluetooth>().bleconnstatucallback = new pref_bluetooth.ble_conn_statu_callback(() =>
+            {
+                refresh_ble_statu();
+            });
+            refresh_ble_statu();
             if (p_Config._moshi == 2)
             {
                 txt_moshi.text = "智能模式";
@@ -166,11 +172,6 @@ public class s_danren_new : MonoBehaviour
                     _track("37");
                     _track("39");
                 });
-                panel_ble.GetComponent<pref_bluetooth>().bleconnstatucallback = new pref_bluetooth.ble_conn_statu_callback(() =>
-                {
-                    refresh_ble_statu();
-                });
-                refresh_ble_statu();
             }
             else if (p_Config._moshi == 1)
             {
@@ -284,6 +285,12 @@ public class s_danren_new : MonoBehaviour
             {
                 _slider.value = _clip_mp3.time;
                 txtName.text = string.Format("{0}/{1}", p_Func._convertTime(_clip_mp3.time), p_Func._convertTime(_clip_mp3.clip.length));
+                // 拍子声：每过一拍（mPaiziSecond）响一次
+                if ((decimal)_clip_mp3.time >= mPaiziSecond1)
+                {
+                    mPaiziSecond1 += mPaiziSecond;
+                    _playPaizi();
+                }
                 // All lanes scroll by _speedCreate*speed per second, scaled by the lane factor.
                 // line_lines has no factor, which matches _addYf_line placing lines without one.
                 // Lane speed and spawn height must keep the same factor.

@@ -703,7 +703,11 @@ public class s_duoren : MonoBehaviour
         isQuanjuStart = false;
         isStart = false;
         isOver = false;
-        // Rebinds rows after the scores were reset at game over.
+        // A restart mid-round resets the scores too, then rebinds the rows.
+        foreach (var d in p_GlobalVariable._listSelectConnDurm)
+        {
+            d._reset();
+        }
         _scoreSort();
 
 
@@ -744,6 +748,13 @@ public class s_duoren : MonoBehaviour
     public void _quit()
     {
         SceneManager.LoadSceneAsync("s_soundlist");
+    }
+
+    //鼓管理，返回本场景
+    public void _durmManager()
+    {
+        s_durmManager._preSceneName = "s_duoren";
+        SceneManager.LoadSceneAsync("s_durmManager");
     }
 
 

@@ -250,6 +250,18 @@ public class s_jiemu : MonoBehaviour
         }
 
         midiObj = JsonMapper.ToObject<midModel>(_midiJsonStr);
+        this._listALL.Clear();
+        this._list30ALL.Clear();
+        this._list32ALL.Clear();
+        this._list34ALL.Clear();
+        this._list35ALL.Clear();
+        this._list37ALL.Clear();
+        this._list39ALL.Clear();
+        this._list31All.Clear();
+        this._list33All.Clear();
+        this._list36All.Clear();
+        this._list38All.Clear();
+        this._list3aAll.Clear();
         foreach (var track in midiObj._TrackList)
         {
             foreach (var each in track._trackList)
@@ -519,6 +531,7 @@ public class s_jiemu : MonoBehaviour
 
         this._curDurm.durmPerfect++;
         this._curDurm.durmLianji++;
+        if (this._curDurm.durmLianji > this._curDurm.durmMaxLianji) this._curDurm.durmMaxLianji = this._curDurm.durmLianji;
         // The combo number is shown only from the second hit in a row onward.
         if (this._curDurm.durmLianji > 1) this._showMissOrPerfect(1, true);
         else this._showMissOrPerfect(1, false);

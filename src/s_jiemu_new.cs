@@ -474,6 +474,7 @@ public class s_jiemu_new : MonoBehaviour
         // The slider range is the clip length in seconds, matching the value that LateUpdate sets
         // from _clip_mp3.time.
         _slider.maxValue = _clip_mp3.clip.length;
+        _curDurm._reset();
         _clip_mp3.Play();
 		start = true;
     }
@@ -582,10 +583,10 @@ public class s_jiemu_new : MonoBehaviour
     private void _gameOver()
     {
         int _score = Convert.ToInt32(_lianjiCount * p_Config._Score);
-        int _total_score = Convert.ToInt32(_lianjiCount * p_Config._Score);
+        int _total_score = Convert.ToInt32((_lianjiCount + _curDurm.durmMiss) * p_Config._Score);
         int _level = p_Func._jiesuan_leve(_score, _total_score);
         txtName.text = string.Empty;
-        txtMiss.text = "0";
+        txtMiss.text = _curDurm.durmMiss.ToString();
         txtPerfect.text = _lianjiCount.ToString();
         txtScore1.text = _score.ToString();
         txtTotalScore1.text = _total_score.ToString();

@@ -12,9 +12,9 @@ public class BluetoothTests : System.IDisposable
     public void Dispose() => Settings.BluetoothDevices = s_devices;
     const string Kits = "phone-x;00:11:22:33:44:03,DDGBS-01;00:11:22:33:44:01,DDGBS-02;00:11:22:33:44:02";
 
-    static Play Open(string devices = Kits)
+    static Play Open(string devices = Kits, int moshi = 2)
     {
-        var p = RoundTests.Round("s_danren_new", 2, 1, RoundTests.Chart("30@9000"), more: dir =>
+        var p = RoundTests.Round("s_danren_new", moshi, 1, RoundTests.Chart("30@9000"), more: dir =>
         {
             s_bluetooth.javaClass = null;
             s_bluetooth.bluetooth_list.Clear();
@@ -33,7 +33,7 @@ public class BluetoothTests : System.IDisposable
     [Fact]
     public void J26_J12_scan_lists_the_kit_connect_shows_connected_in_yellow_disconnect_clears_in_red()
     {
-        var p = Open();
+        var p = Open(moshi: 1); // manual mode: the status serves every mode
         Assert.Equal("未连接", Status(p));
         Scan(p);
         Assert.Equal(new[] { "DDGBS-01" }, Rows(p).Select(r => r.txt_driceName.text));

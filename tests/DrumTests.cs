@@ -38,7 +38,13 @@ public class DrumTests
         Assert.Equal("链接人数：2人", p.Text("txtName"));
         Assert.Equal("一号鼓", Row(0));
         Assert.True(InZone(p, "30"));
-        p.Do("key A", "call s_duoren _track d2 30", "call s_duoren _track d2 30");
+        p.Do("key A");
+        Assert.True(p.Until(() => p_GlobalVariable._listSelectConnDurm.Any(d => d.durmScore == 10), 2));
+        p.Do("click btn_restart");  // a restart mid-round starts every drum from zero
+        p.Wait(0.1f);
+        Assert.All(UnityEngine.Object.FindObjectsOfType<model_durm>(), m => Assert.Equal("分值：0", m.txt_score.text));
+        Assert.True(InZone(p, "30"));
+        p.Do("call s_duoren _track d1 30", "call s_duoren _track d2 30", "call s_duoren _track d2 30");
         Assert.True(InZone(p, "37"));
         p.Do("call s_duoren _track d2 37");
         p.Wait(0.4f);
@@ -60,7 +66,7 @@ public class DrumTests
     }
 
     [Fact]
-    public void J19_program_round_hits_centre_keys_bursts_side_notes_and_shows_the_result()
+    public void J19_program_round_hits_centre_keys_bursts_side_notes_shows_the_result_and_restarts_the_same_notes()
     {
         var p = new Play("s_jiemu", before: Setup("2200:30 2300:31 2400:3a 2600:32"));
         Assert.True(InZone(p, "30"));
@@ -69,16 +75,22 @@ public class DrumTests
         ParticleSystem left = Field<ParticleSystem>(s, "left_zhadan"), right = Field<ParticleSystem>(s, "right_zhadan");
         Assert.True(p.Until(() => left.isPlaying, 3));
         Assert.True(p.Until(() => right.isPlaying, 3));
+        Assert.True(InZone(p, "32"));
+        p.Do("key S");
         Assert.True(p.Until(() => p.Active("Image_light"), 5));
-        Assert.Equal("1", p.Text("txtMiss"));
-        Assert.Equal("10", p.Text("txtScore1"));
-        Assert.Equal("20", p.Text("txtTotalScore1"));
+        Assert.Equal(new[] { "0", "2", "20", "20" }, new[] { p.Text("txtMiss"), p.Text("txtPerfect"), p.Text("txtScore1"), p.Text("txtTotalScore1") });
+        // a restart plays the same two centre notes again, not twice as many
+        p.Do("click btn_restart");
+        Assert.True(p.Until(() => p.Active("Image_light"), 8));
+        Assert.Equal(new[] { "2", "0", "0", "20" }, new[] { p.Text("txtMiss"), p.Text("txtPerfect"), p.Text("txtScore1"), p.Text("txtTotalScore1") });
     }
 
     [Fact]
-    public void J20_a_click_toggles_a_drums_state_and_mark_and_back_opens_the_round_with_it()
+    public void J20_the_round_opens_the_manager_a_click_toggles_a_drums_state_and_mark_and_back_returns_with_it()
     {
-        var p = new Play("s_durmManager", before: d => { Setup("2200:30")(d); s_durmManager._preSceneName = "s_duoren"; });
+        var p = new Play("s_duoren", RuntimePlatform.WindowsEditor, Setup("2200:30"));
+        p.Do("click btn_durmManager");
+        Assert.True(p.Until(() => Engine.ActiveScene == "s_durmManager", 3));
         p.Wait(0.3f);
         Assert.Equal(new[] { "select1", "select1", "select0" }, Marks());
         p.Do("click _model(Clone)#2", "click _model(Clone)#0");

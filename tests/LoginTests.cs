@@ -31,8 +31,7 @@ public class LoginTests
     [Fact]
     public void J2_a_newer_version_downloads_the_apk_and_hands_it_to_the_installer()
     {
-        string dir = Path.Combine(Play.Server.DataDir, "mobile");
-        string apk = Path.Combine(dir, "guboshi_Mobile.apk");
+        string apk = Path.Combine(Play.Server.DataDir, "mobile", "guboshi_Mobile.apk");
         File.WriteAllBytes(apk, new byte[300000]);
         try
         {

@@ -14,21 +14,37 @@ using UnityEngine.UI;
 public sealed class Play
 {
     static StubServer s_server;
+    // One temporary folder per run holds the server's copy of its data and each test's persistent folder;
+    // it is removed when the run ends.
+    static readonly string s_root = Path.Combine(Path.GetTempPath(), "drumtest-" + Guid.NewGuid().ToString("N"));
     public readonly List<string> Log = new List<string>();
     public readonly string Persistent;
-    public static StubServer Server => s_server;
+    /// <summary>The server stand-in, started on first use in this process on a copy of its data folder.</summary>
+    public static StubServer Server
+    {
+        get
+        {
+            if (s_server != null) return s_server;
+            var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
+            string data = Path.Combine(s_root, "data"), from = StubServer.FindDataDir();
+            foreach (var f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(data, Path.GetRelativePath(from, f));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                System.IO.File.Copy(f, to);
+            }
+            s_server = StubServer.Start("http://127.0.0.1:" + port + "/", data);
+            AppDomain.CurrentDomain.ProcessExit += (_, _) => { s_server.Stop(); Directory.Delete(s_root, true); };
+            return s_server;
+        }
+    }
 
     public Play(string scene, RuntimePlatform platform = RuntimePlatform.Android, Action<string> before = null)
     {
-        if (s_server == null)
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
-            s_server = StubServer.Start("http://127.0.0.1:" + port + "/", StubServer.FindDataDir());
-            Settings.ServerUrl = s_server.Prefix;
-        }
+        Settings.ServerUrl = Server.Prefix;
         Engine.Reset();
-        Persistent = Path.Combine(Path.GetTempPath(), "drumtest-" + Guid.NewGuid().ToString("N"));
+        Persistent = Path.Combine(s_root, Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Persistent);
         Settings.PersistentDataPath = Persistent;
         Settings.Platform = platform;

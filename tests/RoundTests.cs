@@ -81,6 +81,18 @@ public class RoundTests
     {
         var p = Round("s_danren_new", 1, 2, Chart("30@900", "34@1300"));
         StrikeWhenIn(p, "30", "click pad_30");
+        Assert.NotEmpty(p.Text("btn_ble_text"));  // the drum's status shows in every mode
+        // the metronome sounds once a beat (0.5 s at speed 120) while the song plays, not while paused
+        var song = p.Obj("_clip_mp3").GetComponent<AudioSource>();
+        var paizi = p.Obj("_clip_paizi").GetComponent<AudioSource>();
+        int Ticks(float seconds) { int n = 0; bool was = paizi.isPlaying; p.Until(() => { if (paizi.isPlaying && !was) n++; was = paizi.isPlaying; return false; }, seconds); return n; }
+        p.Do("click btn_pause");
+        Assert.Equal(0, Ticks(0.6f));
+        p.Do("click btn_pause");
+        float from = song.time;
+        int ticks = Ticks(0.6f);
+        Assert.Equal((int)(song.time / 0.5f) - (int)(from / 0.5f), ticks);
+        Assert.True(ticks >= 1);
         Result(p, "1", "1", "10", "20", "c");
         Assert.Equal(10, Best(p, "HIGHEST_SCORE_P"));
     }
@@ -104,7 +116,7 @@ public class RoundTests
         var p = Round("s_jiemu_new", 1, 1, Chart("30@900", "32@1200", "31@1300"), "JIEMU");
         StrikeWhenIn(p, "30", "click pad_30");
         Assert.True(p.Until(() => UnityEngine.Object.FindObjectsOfType<p_xuliezhen>().Any(x => x.name == "_leftZhadan" && x.isPlaying), 5));
-        Result(p, "0", "1", "10", "10", "s");
+        Result(p, "1", "1", "10", "20", "c");
         Assert.Equal(1, p_GlobalVariable._listSelectConnDurm[0].durmMiss);
     }
 

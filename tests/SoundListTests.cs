@@ -162,6 +162,9 @@ public class SoundListTests
         Assert.Equal("支付异常，请稍后再试！", p.Text("txt_msg"));
         Assert.Contains(Play.Server.Requests, r => r.Path == "wxpay/wxPayOrder.do" && r.Params["AMOUNT"] == "198");
         Assert.True(p.Logged("[pay] WeChat order wx"));
+        // no typed command answers for the payment
+        Assert.Throws<Exception>(() => p.Do("java Canvas PayCallBack 0"));
+        Assert.Throws<Exception>(() => p.Do("call s_soundlist _payCallback 0"));
     }
 
     [Fact]

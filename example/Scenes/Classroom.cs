@@ -25,7 +25,7 @@ public partial class SceneBuilder
         Table("s_login_sType", b =>
         {
             b.Set("_model", b.Item("item_student", true)); b.Set("_panelMask", b.Hidden(b.Panel("_panelMask")));
-            b.Wire("btn_lianxi", "_goNewScene", "LIANXI"); b.Wire("btn_kaoji", "_goNewScene", "KAOJI");
+            b.Wire("btn_lianxi", "_goNewScene", "LIANXI"); b.Wire("btn_kaoji", "_goNewScene", "KAOJI"); b.Wire("btn_pk", "_goNewScene", "PK");
             b.Wire("btn_jiaoxue", "_btn_Video", "JIAOXUEMOSHI"); b.Wire("btn_jiemu", "_btn_Video", "JINGQIAOTIYAN");
             b.Wire("btn_back", "_goBackScene");
         });

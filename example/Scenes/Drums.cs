@@ -27,6 +27,7 @@ public partial class SceneBuilder
             Resources.Register("_Pref/zhakai", b.Prefab("zhakai", typeof(ParticleSystem)));
             Resources.Register("_Pref/img_ranking", b.Prefab("img_ranking", typeof(pref_img_ranking)));
             b.Set("_txtTotalScore", b.Text("_txtTotalScore", "", b.Round().transform));
+            b.Wire("btn_durmManager", "_durmManager");
         });
 
         Table("s_jiemu", b =>

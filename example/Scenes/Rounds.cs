@@ -87,6 +87,7 @@ public partial class SceneBuilder
             var modes = new[] { "btn_zidong", "btn_shoudong", "btn_zhineng" };
             for (int i = 0; i < 3; i++) b.Wire(modes[i], "_changeMode", i);
             b.Wire("btn_start", "_btnStart_click");
+            b.Set("user_vip", b.Hidden(b.Panel("user_vip")));
             b.Wire("btn_return", "_btnReturn_click");
         });
         Table("s_danren_new", b =>
@@ -94,6 +95,10 @@ public partial class SceneBuilder
             CurSong();
             b.Set("list_circle", b.Lanes("_track_hand").Select(p => p.GetComponent<CircleCollider2D>()).ToList());
             b.Wire("btn_jiepai", "btn_jiepaiControl");
+            var paizi = b.Obj("_clip_paizi", null, typeof(AudioSource)).GetComponent<AudioSource>();
+            (paizi.playOnAwake, paizi.clip) = (false, AudioClip.Create("paizi", 4410, 1, 44100, false));
+            b.Set("_clip_paizi", paizi);
+            b.Set("user_vip", b.Hidden(b.Panel("user_vip")));
         });
         Table("s_jiemu_new", b =>
         {
