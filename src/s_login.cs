@@ -29,6 +29,7 @@ public class s_login : MonoBehaviour {
     private List<model_data> listdata;
     private String _uptURL = "http://update.example/mobile/";
     private model_sound _model = new model_sound();
+    public static string _sceneName;//登陆后进入的场景（课堂选择进入时设置）
 
     private delegate void www_compate(DownloadHandler data);
 
@@ -546,7 +547,8 @@ public class s_login : MonoBehaviour {
         p_GlobalVariable.page_index = 1;
         p_GlobalVariable.page_types = "btn_type_kecheng";
         p_GlobalVariable.page_saveStatu = true;
-        x_clearScene.LoadLevel("s_soundlist");
+        x_clearScene.LoadLevel(_sceneName ?? "s_soundlist");
+        _sceneName = null;
     }
 
     private bool _isHasNet() {

@@ -18,6 +18,7 @@ public class s_login_sTeacher : MonoBehaviour {
             _txtName.text = p_GlobalVariable.GV_jigouName;
             base.Invoke("_initData", 0.2f);
         } else {
+            s_login._sceneName = "s_login_sTeacher";
             SceneManager.LoadSceneAsync("s_login");
         }
     }

@@ -17,10 +17,9 @@ public class ClassroomTests
         var p = new Play("s_login_sTeacher", before: dir => { p_GlobalVariable.GV_jigouName = null; foreach (var f in new[] { "lesson1.mp4", "show1.mp4", "old.mp4" }) File.WriteAllText(Play.Res(dir, f), "x"); });
         Assert.True(p.Until(() => p.Active("go_pparent")));
         p.Do("click btn_tongyi", "click btn_wxLogin");
-        Assert.True(p.Until(() => Engine.ActiveScene == "s_soundlist", 25));
+        Assert.True(p.Until(() => Engine.ActiveScene == "s_login_sTeacher", 25));
         Assert.True(File.Exists(Play.Res(p.Persistent, "lesson1.mp4")) && File.Exists(Play.Res(p.Persistent, "show1.mp4")));
         Assert.False(File.Exists(Play.Res(p.Persistent, "old.mp4")));
-        p.Do("scene s_login_sTeacher");
         Assert.True(p.Until(() => p.Active("item_teacher(Clone)")));
         Assert.Equal("Test School", p.Text("_txtName"));
         Assert.Equal("Teacher Wang", p.Obj("item_teacher(Clone)#1").GetComponentInChildren<Text>().text);
