@@ -34,7 +34,7 @@ public class pref_kaoji2 : MonoBehaviour
             {
                 string key = paizi._yinfulist[i]._yfKey;
                 // 不为空的排序拍子 X0
-                if (key.Equals("30") || key.Equals("32") || key.Equals("34") || key.Equals("37") || key.Equals("39"))
+                if (key.Equals("30") || key.Equals("32") || key.Equals("34") || key.Equals("35") || key.Equals("37") || key.Equals("39"))
                 {
                     // Keys are kept in note order, with their slot index, so _checkError can
                     // compare them position by position.

@@ -50,9 +50,8 @@ public class pref_kaoji3 : MonoBehaviour
             for (int i = 0; i < paizi._yinfulist.Count; i++)
             {
                 string tempKey = paizi._yinfulist[i]._yfKey;
-                // Only keys 30, 32, 34, 37 and 39 count as notes that need a hit; 35 is drawn as B
-                // but is not counted here, unlike the four-slot card.
-                if (tempKey.Equals("30") || tempKey.Equals("32") || tempKey.Equals("34") || tempKey.Equals("37") || tempKey.Equals("39"))
+                // Keys 30, 32, 34, 35, 37 and 39 need a hit, as on the four-slot card.
+                if (tempKey.Equals("30") || tempKey.Equals("32") || tempKey.Equals("34") || tempKey.Equals("35") || tempKey.Equals("37") || tempKey.Equals("39"))
                 {
                     _notEmptyKeyCount++;
                     Tmodel_notEmp _tmodelNoSpace = new Tmodel_notEmp();
