@@ -60,8 +60,8 @@ public class pref_kaoji2 : MonoBehaviour
 
     /// <summary>
     /// Compares played keys against the expected non-empty keys. More plays than expected marks
-    /// every slot wrong. An equal count compares pairwise. Fewer plays only checks the ones given,
-    /// so with 2 expected and 1 played, the second expected key is never marked.
+    /// every slot wrong. An equal count compares pairwise. Fewer plays also marks every expected
+    /// key with no play at its position, so with 2 expected and 1 played, the second is marked.
     /// </summary>
     public void _checkError(List<string> _listkey)
     {
@@ -84,9 +84,9 @@ public class pref_kaoji2 : MonoBehaviour
         }
         else
         {
-            for (int i = 0; i < _listkey.Count; i++)
+            for (int i = 0; i < _notEmptyKeyList.Count; i++)
             {
-                if (!_listkey[i].Equals(_notEmptyKeyList[i]._key))
+                if (i >= _listkey.Count || !_listkey[i].Equals(_notEmptyKeyList[i]._key))
                 {
                     _setError(_notEmptyKeyList[i]._order, _notEmptyKeyList[i]._key);
                 }

@@ -101,11 +101,10 @@ public class pref_kaoji3 : MonoBehaviour
         }
         else
         {
-            // Fewer hits than notes only checks the hits given; notes that were never hit are not
-            // marked here.
-            for (int i = 0; i < _listkey.Count; i++)
+            // Fewer hits than notes also marks every note with no hit at its position.
+            for (int i = 0; i < _notEmptyKeyList.Count; i++)
             {
-                if (!_listkey[i].Equals(_notEmptyKeyList[i]._key))
+                if (i >= _listkey.Count || !_listkey[i].Equals(_notEmptyKeyList[i]._key))
                 {
                     _setError(_notEmptyKeyList[i]._order, _notEmptyKeyList[i]._key);
                 }

@@ -81,7 +81,7 @@ public class ClassroomTests
         p_GlobalVariable.GV_CurSound_kaoji = new model_res_kaoji { RES_ID = "k01", RES_NAME = "T", TYPE_FLAG = "1", RES_SPEED = 120, RES_MUSIC = "beat1.mp3", RES_CONFIG_FILE = "t.json" };
         File.Copy(Path.Combine(Play.Server.DataDir, "uploadFiles/res/yule/beat1.mp3"), Play.Res(dir, "beat1.mp3"));
         var keys = new[] { "30", "32", "34", "35" };
-        var notes = Enumerable.Range(1, 8 * perBeat).Select(i => new midiYinfu { _yfTime = i * 500 / perBeat, _yfKey = keys[(i - 1) % perBeat] }).ToList();
+        var notes = Enumerable.Range(1, 8 * perBeat).Select(i => new midiYinfu { _yfTime = i * 500 / perBeat, _yfKey = keys[(i - 1) % perBeat + 4 - perBeat] }).ToList();
         File.WriteAllText(Play.Res(dir, "t.json"), JsonMapper.ToJson(new midModel { _Speed = 120, _Jiepai = new[] { 4, 4 }, _TrackList = new() { new midiTrack { _trackKey = "30", _trackList = notes } } }));
         File.WriteAllText(User(dir, "js_data_kaoji.json"), "[{\"RES_ID\":\"k01\",\"CLASS_ID\":\"c01\",\"ISSTORE\":\"N\",\"TOTAL\":0,\"ADOPT\":0}]");
     });
@@ -112,15 +112,17 @@ public class ClassroomTests
     }
 
     [Fact]
-    public void J23_two_note_beats_with_no_keys_pass_and_count_a_pass()
+    public void J23_two_note_beats_with_no_keys_mark_both_notes_key_35_too_and_save_a_fail()
     {
         var p = Exam(2);
         Assert.True(p.Until(() => p.Active("_panelMaskOver"), 20));
-        Assert.Equal(8, Object.FindObjectsOfType<pref_kaoji2>().Length);
-        Assert.True(p.Active("img_over_bg_success"));
-        Assert.Equal("16", p.Text("t_success_right"));
+        var cells = Object.FindObjectsOfType<pref_kaoji2>();
+        Assert.Equal(8, cells.Length);
+        Assert.Equal((Color.red, Color.red), (cells[0].e1.color, cells[0].e2.color));
+        Assert.True(p.Active("img_over_bg_fail"));
+        Assert.Equal(("16", "0"), (p.Text("t_fail_err"), p.Text("t_fail_right")));
         var rec = JsonMapper.ToObject(p.File("js_data_kaoji.json"))[0];
-        Assert.Equal((1, 1), ((int)rec["TOTAL"], (int)rec["ADOPT"]));
+        Assert.Equal((1, 0), ((int)rec["TOTAL"], (int)rec["ADOPT"]));
         p.Do("click btn_back");
         Assert.True(p.Until(() => Engine.ActiveScene == "s_soundlist_kaoji", 3));
     }
