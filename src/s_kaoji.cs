@@ -553,6 +553,8 @@ public class s_kaoji : MonoBehaviour {
     /// </summary>
     public void _restart(){
         img_erweima.gameObject.SetActive(false);
+        img_over_bg_success.gameObject.SetActive(false);
+        img_over_bg_fail.gameObject.SetActive(false);
         _panelMaskOver.SetActive(false);
         _panelMask.SetActive(true);
 

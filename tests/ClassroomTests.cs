@@ -108,6 +108,7 @@ public class ClassroomTests
         Assert.True(p.Active("img_erweima"));
         p.Do("click btn_restart");
         Assert.True(p.Active("_panelMask"));
+        Assert.False(p.Get<s_kaoji>().img_over_bg_fail.gameObject.activeSelf);
         Assert.True(p.Until(() => !p.Active("_panelMask") && Object.FindObjectsOfType<pref_kaoji4>().Length == 8, 8));
     }
 
