@@ -39,10 +39,7 @@ public class pref_sound_kaoji : MonoBehaviour
         // _resData must not be null here, unlike in pref_sound.
         txt_Count.text = _resData.TOTAL.ToString();
         txt_CountOK.text = _resData.ADOPT.ToString();
-        if (_resData.ADOPT > 0)
-        {
-            _goKaojiOk.SetActive(true);
-        }
+        _goKaojiOk.SetActive(_resData.ADOPT > 0);
 
         bool _music = pTool.tCheckPath(_resInfo.RES_MUSIC, 2);
         bool _config = pTool.tCheckPath(_resInfo.RES_CONFIG_FILE, 2);

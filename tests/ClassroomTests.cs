@@ -48,7 +48,7 @@ public class ClassroomTests
         var res = JsonMapper.ToObject<model_res_kaoji[]>(File.ReadAllText(Path.Combine(Play.Server.DataDir, "lists/kaoji.json")));
         File.WriteAllText(User(dir, "js_res_kaoji.json"), JsonMapper.ToJson(res));
         File.WriteAllText(User(dir, "js_data_kaoji.json"), JsonMapper.ToJson(res.SelectMany(r => new[] { "c01", "c02" }.Select(c =>
-            new model_data_kaoji { RES_ID = r.RES_ID, CLASS_ID = c, ISSTORE = "N", TOTAL = c == "c01" && r.RES_ID == "k01" ? total : 9, ADOPT = c == "c01" && r.RES_ID == "k01" ? adopt : 9 })).ToList()));
+            new model_data_kaoji { RES_ID = r.RES_ID, CLASS_ID = c, ISSTORE = "N", TOTAL = c == "c01" && r.RES_ID == "k01" ? total : 9, ADOPT = c == "c01" && r.RES_ID == "k01" ? adopt : 0 })).ToList()));
     });
 
     [Fact]
@@ -62,6 +62,7 @@ public class ClassroomTests
         Assert.Equal("btn_type1_yes", Img("btn_type1").sprite.name);
         p.Do("click btn_next");
         Assert.Equal("Exam 06", p.Text("txt_name"));
+        Assert.False(p.Active("_goKaojiOk"));
         Assert.False(p.Active("item_kaoji3"));
         Assert.Equal("_dianYes", Img("dian2").sprite.name);
         p.Do("click btn_type2");
