@@ -152,6 +152,7 @@ public class s_teaVideo_play : MonoBehaviour
         // icon.
         _btnPlayOrPause.GetComponent<Image>().sprite = _spritePause;
         _finishText.SetActive(false);
+        _isFinish = false;
         _MediaPlayer.Control.CloseVideo();
         _panelMediaPlayer.SetActive(false);
     }

@@ -156,7 +156,12 @@ public class ClassroomTests
         p.Do("click _btnPlayOrPause");
         Assert.False(p.Active("_finishText"));
         Assert.True(p.Get<RenderHeads.Media.AVProVideo.MediaPlayer>().Control.IsPlaying());
+        Assert.True(p.Until(() => p.Active("_finishText"), 5));
         p.Do("click btn_close");
         Assert.False(p.Active("_panelMediaPlayer"));
+        p.Do("click _imgBg");
+        Assert.True(p.Until(() => p.Active("_panelMediaPlayer"), 3));
+        p.Do("click _btnPlayOrPause");
+        Assert.False(p.Get<RenderHeads.Media.AVProVideo.MediaPlayer>().Control.IsPlaying());
     }
 }
