@@ -247,8 +247,8 @@ public class pref_sound : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         w = new WWW(url);
         yield return w;
-        // On failure the chain stops; _isDownning is reset so the button works again, but
-        // p_Config._isDownLoad stays true.
+        // On failure the chain stops; _isDownning and p_Config._isDownLoad are reset so the
+        // button and the list work again.
         if (string.IsNullOrEmpty(w.error))
         {
             if (w.isDone)
@@ -260,6 +260,7 @@ public class pref_sound : MonoBehaviour
         {
             Debug.Log(w.error);
             _isDownning = false;
+            p_Config._isDownLoad = false;
             _txtProgress.GetComponent<Text>().text = string.Empty;
             _btnDown.SetActive(true);
             _btnGo.SetActive(false);

@@ -108,6 +108,9 @@ public class SoundListTests
         Assert.True(p.Until(() => p.Logged("404"), 10));
         Assert.True(On(Card(p, 0)._btnDown) && !On(Card(p, 0)._btnGo));
         Assert.True(File.Exists(Play.Res(p.Persistent, "beat1_p.json")));
+        p.Do("click btn_next");
+        Assert.Equal("第2/2页", p.Text("txt_PageInfo"));
+        p.Do("click btn_pre");
         Settings.Offline = true;
         p.Do("click btn_down");
         Assert.Equal("网络不可用..", p.Text("txt_progress"));
