@@ -17,10 +17,9 @@ public class ClassroomTests
         var p = new Play("s_login_sTeacher", before: dir => { p_GlobalVariable.GV_jigouName = null; foreach (var f in new[] { "lesson1.mp4", "show1.mp4", "old.mp4" }) File.WriteAllText(Play.Res(dir, f), "x"); });
         Assert.True(p.Until(() => p.Active("go_pparent")));
         p.Do("click btn_tongyi", "click btn_wxLogin");
-        Assert.True(p.Until(() => Engine.ActiveScene == "s_soundlist", 25));
+        Assert.True(p.Until(() => Engine.ActiveScene == "s_login_sTeacher", 25));
         Assert.True(File.Exists(Play.Res(p.Persistent, "lesson1.mp4")) && File.Exists(Play.Res(p.Persistent, "show1.mp4")));
         Assert.False(File.Exists(Play.Res(p.Persistent, "old.mp4")));
-        p.Do("scene s_login_sTeacher");
         Assert.True(p.Until(() => p.Active("item_teacher(Clone)")));
         Assert.Equal("Test School", p.Text("_txtName"));
         Assert.Equal("Teacher Wang", p.Obj("item_teacher(Clone)#1").GetComponentInChildren<Text>().text);
@@ -49,7 +48,7 @@ public class ClassroomTests
         var res = JsonMapper.ToObject<model_res_kaoji[]>(File.ReadAllText(Path.Combine(Play.Server.DataDir, "lists/kaoji.json")));
         File.WriteAllText(User(dir, "js_res_kaoji.json"), JsonMapper.ToJson(res));
         File.WriteAllText(User(dir, "js_data_kaoji.json"), JsonMapper.ToJson(res.SelectMany(r => new[] { "c01", "c02" }.Select(c =>
-            new model_data_kaoji { RES_ID = r.RES_ID, CLASS_ID = c, ISSTORE = "N", TOTAL = c == "c01" && r.RES_ID == "k01" ? total : 9, ADOPT = c == "c01" && r.RES_ID == "k01" ? adopt : 9 })).ToList()));
+            new model_data_kaoji { RES_ID = r.RES_ID, CLASS_ID = c, ISSTORE = "N", TOTAL = c == "c01" && r.RES_ID == "k01" ? total : 9, ADOPT = c == "c01" && r.RES_ID == "k01" ? adopt : 0 })).ToList()));
     });
 
     [Fact]
@@ -63,6 +62,7 @@ public class ClassroomTests
         Assert.Equal("btn_type1_yes", Img("btn_type1").sprite.name);
         p.Do("click btn_next");
         Assert.Equal("Exam 06", p.Text("txt_name"));
+        Assert.False(p.Active("_goKaojiOk"));
         Assert.False(p.Active("item_kaoji3"));
         Assert.Equal("_dianYes", Img("dian2").sprite.name);
         p.Do("click btn_type2");
@@ -82,7 +82,7 @@ public class ClassroomTests
         p_GlobalVariable.GV_CurSound_kaoji = new model_res_kaoji { RES_ID = "k01", RES_NAME = "T", TYPE_FLAG = "1", RES_SPEED = 120, RES_MUSIC = "beat1.mp3", RES_CONFIG_FILE = "t.json" };
         File.Copy(Path.Combine(Play.Server.DataDir, "uploadFiles/res/yule/beat1.mp3"), Play.Res(dir, "beat1.mp3"));
         var keys = new[] { "30", "32", "34", "35" };
-        var notes = Enumerable.Range(1, 8 * perBeat).Select(i => new midiYinfu { _yfTime = i * 500 / perBeat, _yfKey = keys[(i - 1) % perBeat] }).ToList();
+        var notes = Enumerable.Range(1, 8 * perBeat).Select(i => new midiYinfu { _yfTime = i * 500 / perBeat, _yfKey = keys[(i - 1) % perBeat + 4 - perBeat] }).ToList();
         File.WriteAllText(Play.Res(dir, "t.json"), JsonMapper.ToJson(new midModel { _Speed = 120, _Jiepai = new[] { 4, 4 }, _TrackList = new() { new midiTrack { _trackKey = "30", _trackList = notes } } }));
         File.WriteAllText(User(dir, "js_data_kaoji.json"), "[{\"RES_ID\":\"k01\",\"CLASS_ID\":\"c01\",\"ISSTORE\":\"N\",\"TOTAL\":0,\"ADOPT\":0}]");
     });
@@ -109,19 +109,22 @@ public class ClassroomTests
         Assert.True(p.Active("img_erweima"));
         p.Do("click btn_restart");
         Assert.True(p.Active("_panelMask"));
+        Assert.False(p.Get<s_kaoji>().img_over_bg_fail.gameObject.activeSelf);
         Assert.True(p.Until(() => !p.Active("_panelMask") && Object.FindObjectsOfType<pref_kaoji4>().Length == 8, 8));
     }
 
     [Fact]
-    public void J23_two_note_beats_with_no_keys_pass_and_count_a_pass()
+    public void J23_two_note_beats_with_no_keys_mark_both_notes_key_35_too_and_save_a_fail()
     {
         var p = Exam(2);
         Assert.True(p.Until(() => p.Active("_panelMaskOver"), 20));
-        Assert.Equal(8, Object.FindObjectsOfType<pref_kaoji2>().Length);
-        Assert.True(p.Active("img_over_bg_success"));
-        Assert.Equal("16", p.Text("t_success_right"));
+        var cells = Object.FindObjectsOfType<pref_kaoji2>();
+        Assert.Equal(8, cells.Length);
+        Assert.Equal((Color.red, Color.red), (cells[0].e1.color, cells[0].e2.color));
+        Assert.True(p.Active("img_over_bg_fail"));
+        Assert.Equal(("16", "0"), (p.Text("t_fail_err"), p.Text("t_fail_right")));
         var rec = JsonMapper.ToObject(p.File("js_data_kaoji.json"))[0];
-        Assert.Equal((1, 1), ((int)rec["TOTAL"], (int)rec["ADOPT"]));
+        Assert.Equal((1, 0), ((int)rec["TOTAL"], (int)rec["ADOPT"]));
         p.Do("click btn_back");
         Assert.True(p.Until(() => Engine.ActiveScene == "s_soundlist_kaoji", 3));
     }
@@ -153,7 +156,12 @@ public class ClassroomTests
         p.Do("click _btnPlayOrPause");
         Assert.False(p.Active("_finishText"));
         Assert.True(p.Get<RenderHeads.Media.AVProVideo.MediaPlayer>().Control.IsPlaying());
+        Assert.True(p.Until(() => p.Active("_finishText"), 5));
         p.Do("click btn_close");
         Assert.False(p.Active("_panelMediaPlayer"));
+        p.Do("click _imgBg");
+        Assert.True(p.Until(() => p.Active("_panelMediaPlayer"), 3));
+        p.Do("click _btnPlayOrPause");
+        Assert.False(p.Get<RenderHeads.Media.AVProVideo.MediaPlayer>().Control.IsPlaying());
     }
 }
