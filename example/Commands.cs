@@ -18,6 +18,7 @@ key <KeyCode>                         press and release a key
 type <object>[#i] <text>              type into an InputField (or set a Dropdown's value)
 java <object> <method> [arg]          a Java callback (UnitySendMessage)
 strike <data>                         the Bluetooth drum sends data (OnDisPlayData)
+network on|off                        switch the phone's network
 drag <object>[#i] <dx> [dy]           drag an object (begin, drag, end)
 add <object> <Component> [field=value ...]   put a component on a named object (made under Canvas when missing), set fields
 set <Component>[#i] <field> <value>   set a field or property (lists a,b,c; assets from Resources; Component.method)
@@ -71,6 +72,7 @@ quit";
                     break;
                 }
             case "java": NotPayAnswer(a2); AndroidStandIn.UnityPlayer.UnitySendMessage(a1, a2, parts.Count > 3 ? string.Join(" ", parts.Skip(3)) : ""); break;
+            case "network": Settings.Offline = a1 == "off"; break;
             case "strike": if (!AndroidStandIn.BluetoothPlugin.Strike(string.Join(" ", parts.Skip(1)))) Engine.Output("[ble] no device connected"); break;
             case "drag":
                 {

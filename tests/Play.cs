@@ -14,9 +14,9 @@ using UnityEngine.UI;
 public sealed class Play
 {
     static StubServer s_server;
-    // One temporary folder per run holds the server's copy of its data and each test's persistent folder;
-    // it is removed when the run ends.
-    static readonly string s_root = Path.Combine(Path.GetTempPath(), "drumtest-" + Guid.NewGuid().ToString("N"));
+    // One folder in the test build's output holds the server's copy of its data and each test's persistent folder;
+    // the next run clears it before it starts.
+    static readonly string s_root = Path.Combine(AppContext.BaseDirectory, "drumtest");
     public readonly List<string> Log = new List<string>();
     public readonly string Persistent;
     /// <summary>The server stand-in, started on first use in this process on a copy of its data folder.</summary>
@@ -27,6 +27,7 @@ public sealed class Play
             if (s_server != null) return s_server;
             var l = new TcpListener(IPAddress.Loopback, 0); l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
+            if (Directory.Exists(s_root)) Directory.Delete(s_root, true);
             string data = Path.Combine(s_root, "data"), from = StubServer.FindDataDir();
             foreach (var f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             {
@@ -35,7 +36,7 @@ public sealed class Play
                 System.IO.File.Copy(f, to);
             }
             s_server = StubServer.Start("http://127.0.0.1:" + port + "/", data);
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => { s_server.Stop(); Directory.Delete(s_root, true); };
+            AppDomain.CurrentDomain.ProcessExit += (_, _) => s_server.Stop();
             return s_server;
         }
     }

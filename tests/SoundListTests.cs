@@ -111,7 +111,7 @@ public class SoundListTests
         p.Do("click btn_next");
         Assert.Equal("第2/2页", p.Text("txt_PageInfo"));
         p.Do("click btn_pre");
-        Settings.Offline = true;
+        p.Do("network off");
         p.Do("click btn_down");
         Assert.Equal("网络不可用..", p.Text("txt_progress"));
         Assert.False(On(Card(p, 0)._btnDown));
