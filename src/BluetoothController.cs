@@ -51,6 +51,8 @@ public class BluetoothController : MonoBehaviour {
 
 	//调用java层代码，获取蓝牙状态
 	public void IsOpenBlue() {
+		//非安卓平台没有蓝牙插件
+		if (s_bluetooth.javaClass == null) { return; }
 		bool isopon = s_bluetooth.javaClass.Call<bool>("IsOpenBlue");
 		if (!isopon) {
 			showToast("当前蓝牙状态：" + isopon);

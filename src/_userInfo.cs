@@ -43,6 +43,7 @@ public class _userInfo : MonoBehaviour
             Sprite sprit = Sprite.Create(t2d, new Rect(0, 0, t2d.width, t2d.height), new Vector2(0.5f, 0.5f));
             img_head.sprite = sprit;
         }
+        www.Dispose();
     }
     void bind_info()
     {

@@ -59,7 +59,7 @@ public class model_pref_video : MonoBehaviour
         _ttip.text = _this.TXT_DES;
         // Stops the spinning tween before the icon is reset.
         _imgBtn.transform.DOKill();
-        _imgBtn.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        _imgBtn.transform.localRotation = Quaternion.identity;
         _imgBtn.gameObject.SetActive(true);
         _imgBtn.sprite = _spDown;
     }
@@ -153,7 +153,10 @@ public class model_pref_video : MonoBehaviour
         else
         {
             Debug.LogError(www.error);
-            // On error the item returns to the downloadable state, and the callback never runs.
+            // On error the request is released and the item returns to the downloadable state;
+            // the callback never runs.
+            www.Dispose();
+            www = null;
             _isDownning = false;
             _downNo();
         }

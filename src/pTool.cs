@@ -372,9 +372,9 @@ public class pTool : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
             _path = "file://" + filepath.Trim();
-            _path = _path.Replace("/", @"\");
+            _path = _path.Replace(@"\", "/");
         }
-        else if (Application.platform == RuntimePlatform.WindowsEditor)
+        else if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
         {
             _path = "file:///" + filepath;
         }
@@ -403,10 +403,15 @@ public class pTool : MonoBehaviour
         if (!File.Exists(wavPath))
         {
             var bfile = File.Open(filepath, FileMode.Open);
-            var reader = new Mp3FileReader(bfile);
-            WaveFileWriter.CreateWaveFile(wavPath, reader);
-            bfile.Close();
-            reader.Close();
+            try
+            {
+                var reader = new Mp3FileReader(bfile);
+                WaveFileWriter.CreateWaveFile(wavPath, reader);
+                reader.Close();
+            }
+            //转换失败时删掉不完整的 wav，下次重新转换
+            catch (Exception) { File.Delete(wavPath); throw; }
+            finally { bfile.Close(); }
         }
         WWW w = new WWW("file:///" + wavPath);
 

@@ -33,7 +33,8 @@ public class p_Tookit : MonoBehaviour
         {
             _returnPath = _baseRoot + "/" + filePath;
         }
-        if (Application.platform == RuntimePlatform.Android)
+        //安卓的 streamingAssetsPath 已是 jar:file:// 地址，不再加前缀
+        if (Application.platform == RuntimePlatform.Android && !_returnPath.Contains("://"))
         {
             _returnPath = "file://" + _returnPath;
         }

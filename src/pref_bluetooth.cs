@@ -46,8 +46,8 @@ public class pref_bluetooth : MonoBehaviour
         {
             foreach (var v in s_bluetooth.bluetooth_list)
             {
-                // Matches by name only, so the first entry with that name is marked.
-                if (v.ble_name.Equals(connName))
+                // Matches by address, so of two devices with one name the connected one is marked.
+                if (v.ble_address.Equals(connAdd))
                 {
                     v.ble_statu = 1;
                     break;

@@ -139,8 +139,9 @@ public class s_danren : MonoBehaviour
     if(isStart)
     {
       // Both times are rounded to two decimals before comparing. The clip may stop with time a
-      // little short of its exact length, and this lets the end still be detected.
-      bool isEnd = System.Convert.ToDecimal(audioMp3.time.ToString("0.00")) >= System.Convert.ToDecimal(audioMp3.clip.length.ToString("0.00"));
+      // little short of its exact length, and this lets the end still be detected. A clip that
+      // has stopped has its time back at 0, so a stopped clip also counts as the end.
+      bool isEnd = !audioMp3.isPlaying || System.Convert.ToDecimal(audioMp3.time.ToString("0.00")) >= System.Convert.ToDecimal(audioMp3.clip.length.ToString("0.00"));
        if(isEnd && !isOver)
        {
           // isOver blocks a second _gameOver while the audio time stays at the end. The short
@@ -262,34 +263,34 @@ private void _get_createYinfu()
 		// within a frame, so inside FixedUpdate the difference is normally zero.
 		_timeStart = System.Convert.ToDecimal(Time.time); 
 	  // Each lane spawns at most one note per step, always its head, which works because every
-	  // lane list is sorted by time. A second note on the same lane and the same step waits one
-	  // step, then no longer matches.
-	  if (_list30ALL.Count > 0 && (mSecond) == _get_yfTM(_list30ALL[0]._yfTime))
+	  // lane list is sorted by time. A head whose step has passed (a second note on the same step,
+	  // or a note earlier than the trip time) spawns on the next step.
+	  if (_list30ALL.Count > 0 && (mSecond) >= _get_yfTM(_list30ALL[0]._yfTime))
 	  {
 		  _set_createYinfu(_list30ALL[0]);
 		  _list30ALL.RemoveAt(0);
 	  }
-	  if (_list32ALL.Count > 0 && (mSecond) == _get_yfTM(_list32ALL[0]._yfTime))
+	  if (_list32ALL.Count > 0 && (mSecond) >= _get_yfTM(_list32ALL[0]._yfTime))
 	  {
 		  _set_createYinfu(_list32ALL[0]);
 		  _list32ALL.RemoveAt(0);
 	  }
-	  if (_list34ALL.Count > 0 && (mSecond) == _get_yfTM(_list34ALL[0]._yfTime))
+	  if (_list34ALL.Count > 0 && (mSecond) >= _get_yfTM(_list34ALL[0]._yfTime))
 	  {
 		  _set_createYinfu(_list34ALL[0]);
 		  _list34ALL.RemoveAt(0);
 	  }
-    if (_list35ALL.Count > 0 && (mSecond) == _get_yfTM(_list35ALL[0]._yfTime))
+    if (_list35ALL.Count > 0 && (mSecond) >= _get_yfTM(_list35ALL[0]._yfTime))
 	  {
 		  _set_createYinfu(_list35ALL[0]);
 		  _list35ALL.RemoveAt(0);
 	  }
-    if (_list37ALL.Count > 0 && (mSecond) == _get_yfTM(_list37ALL[0]._yfTime))
+    if (_list37ALL.Count > 0 && (mSecond) >= _get_yfTM(_list37ALL[0]._yfTime))
 	  {
 		  _set_createYinfu(_list37ALL[0]);
 		  _list37ALL.RemoveAt(0);
 	  }
-    if (_list39ALL.Count > 0 && (mSecond) == _get_yfTM(_list39ALL[0]._yfTime))
+    if (_list39ALL.Count > 0 && (mSecond) >= _get_yfTM(_list39ALL[0]._yfTime))
 	  {
 		  _set_createYinfu(_list39ALL[0]);
 		  _list39ALL.RemoveAt(0);
@@ -313,8 +314,7 @@ private void _get_createYinfu()
 	{
     // Converts a note time to the step on which it must spawn: rounded away from zero, minus the
     // last spawn pass's duration and p_Config._TripTime, so the note is spawned early enough to
-    // reach the hit line on its beat. Only exact equality with mSecond spawns it, so a target step
-    // that is already past is never reached and that lane's remaining notes stay queued.
+    // reach the hit line on its beat. It spawns once mSecond reaches that step.
     return System.Convert.ToInt32(System.Math.Round((_time - _timeDelay), System.MidpointRounding.AwayFromZero)) - p_Config._TripTime;
 	}
 
@@ -391,10 +391,10 @@ private void _get_createYinfu()
     {
        _curDurm._reset(); 
        txtScore.text ="得分：0";
-       if (Application.platform == RuntimePlatform.Android)
+       if (Application.platform != RuntimePlatform.WindowsEditor)
        {
 
-          // The Android clip loads asynchronously, so isStart is set inside the callback once
+          // The chosen song loads asynchronously, so isStart is set inside the callback once
           // playback has begun.
           StartCoroutine(pTool.tool_www(_mp3Path, delegate (WWW w)
           {
@@ -568,6 +568,7 @@ private void _get_createYinfu()
     {
 		  isPlayPaizi = true;
 		  GameObject.Find("btn_jiepai").GetComponent<Image>().sprite = Resources.Load<Sprite>("_Ui/_yule/Metronome_n");
+		  audioPaizi.volume = 1;
     }
     GameObject.Find("btn_stop").GetComponent<Image>().sprite = Resources.Load<Sprite>("_Ui/_yule/Progress_s");
     // Reloading on a short Invoke delay puts it after this frame's cleanup.

@@ -123,6 +123,7 @@ public class s_danren_new : MonoBehaviour
             user_img.sprite = sprite;
             //转换成 sprite
         }
+        www.Dispose();
     }
 
     private void _getUserInfo()

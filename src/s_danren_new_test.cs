@@ -88,6 +88,7 @@ public class s_danren_new_test : MonoBehaviour
 
             user_img.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(0.5f, 0.5f));
         }
+        w.Dispose();
     }
 
 
@@ -580,8 +581,7 @@ public class s_danren_new_test : MonoBehaviour
         var dTotalScore = Convert.ToInt32((_perfectCount + _missCount) * p_Config._Score);
         var dLev = p_Func._jiesuan_leve(dScore, dTotalScore);
         txtMiss.text = _missCount.ToString();
-        // The perfect box shows the current combo, not _perfectCount.
-        txtPerfect.text = _lianjiCount.ToString();
+        txtPerfect.text = _perfectCount.ToString();
         txtName.text = string.Empty;
         txtScore1.text = dScore.ToString();
         txtTotalScore1.text = dTotalScore.ToString();

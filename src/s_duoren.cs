@@ -169,8 +169,9 @@ public class s_duoren : MonoBehaviour
         if (isStart)
         {
             // Both times are rounded to two decimals before comparing, so the end is detected when
-            // the playhead reaches the clip length at that precision.
-            bool isover = Convert.ToDecimal(audioMp3.time.ToString("0.00")) >= Convert.ToDecimal(audioMp3.clip.length.ToString("0.00"));
+            // the playhead reaches the clip length at that precision, or when the clip has stopped
+            // and its time is back at 0.
+            bool isover = !audioMp3.isPlaying || Convert.ToDecimal(audioMp3.time.ToString("0.00")) >= Convert.ToDecimal(audioMp3.clip.length.ToString("0.00"));
             if (isover && !isOver)
             {
                 isStart = false;
@@ -441,11 +442,11 @@ public class s_duoren : MonoBehaviour
         // Time.time's offset from the nearest whole second.
         decimal _lastTime = Convert.ToInt32(Time.time);
 
-        // Each key spawns at most one note per tick, and only when the tick exactly equals the
-        // head note's computed tick.
+        // Each key spawns at most one note per tick, once the tick reaches the head note's
+        // computed tick (a head already past it spawns on the next tick).
         if (_list30ALL.Count > 0)
         {
-            if (mSecond == _get_yfTM(_list30ALL[0]._yfTime))
+            if (mSecond >= _get_yfTM(_list30ALL[0]._yfTime))
             {
                 _set_createYinfu(_list30ALL[0]);
                 _list30ALL.RemoveAt(0);
@@ -453,7 +454,7 @@ public class s_duoren : MonoBehaviour
         }
         if (_list32ALL.Count > 0)
         {
-            if (mSecond == _get_yfTM(_list32ALL[0]._yfTime))
+            if (mSecond >= _get_yfTM(_list32ALL[0]._yfTime))
             {
                 _set_createYinfu(_list32ALL[0]);
                 _list32ALL.RemoveAt(0);
@@ -461,7 +462,7 @@ public class s_duoren : MonoBehaviour
         }
         if (_list34ALL.Count > 0)
         {
-            if (mSecond == _get_yfTM(_list34ALL[0]._yfTime))
+            if (mSecond >= _get_yfTM(_list34ALL[0]._yfTime))
             {
                 _set_createYinfu(_list34ALL[0]);
                 _list34ALL.RemoveAt(0);
@@ -469,7 +470,7 @@ public class s_duoren : MonoBehaviour
         }
         if (_list35ALL.Count > 0)
         {
-            if (mSecond == _get_yfTM(_list35ALL[0]._yfTime))
+            if (mSecond >= _get_yfTM(_list35ALL[0]._yfTime))
             {
                 _set_createYinfu(_list35ALL[0]);
                 _list35ALL.RemoveAt(0);
@@ -477,7 +478,7 @@ public class s_duoren : MonoBehaviour
         }
         if (_list37ALL.Count > 0)
         {
-            if (mSecond == _get_yfTM(_list37ALL[0]._yfTime))
+            if (mSecond >= _get_yfTM(_list37ALL[0]._yfTime))
             {
                 _set_createYinfu(_list37ALL[0]);
                 _list37ALL.RemoveAt(0);
@@ -485,7 +486,7 @@ public class s_duoren : MonoBehaviour
         }
         if (_list39ALL.Count > 0)
         {
-            if (mSecond == _get_yfTM(_list39ALL[0]._yfTime))
+            if (mSecond >= _get_yfTM(_list39ALL[0]._yfTime))
             {
                 _set_createYinfu(_list39ALL[0]);
                 _list39ALL.RemoveAt(0);
@@ -528,37 +529,20 @@ public class s_duoren : MonoBehaviour
     {
         try
         {
-            if (Application.platform == RuntimePlatform.WindowsEditor)
+            StartCoroutine(pTool.tool_www(_mp3Path, (WWW w) =>
             {
-                StartCoroutine(pTool.tool_www(_mp3Path, (WWW w) =>
-                {
-                    // In the editor, the song is loaded from _mp3Path asynchronously. isStart is
-                    // set only if playback actually began.
-                    audioMp3.clip = w.GetAudioClip(false, true, AudioType.MPEG);
-                    audioMp3.playOnAwake = false;
-                    audioMp3.volume = 0.3f;
-                    slider.maxValue = audioMp3.clip.length;
-                    audioMp3.Play();
-                    if (audioMp3.isPlaying)
-                    {
-                        isStart = true;
-                    }
-                }));
-               
-            }
-            else if (Application.platform == RuntimePlatform.WindowsPlayer)
-            {
-                // In a Windows build, a fixed clip from Resources is played instead of _mp3Path.
-                audioMp3.clip = Resources.Load<AudioClip>("_Music/0_1_4");
+                // On every platform the chosen song is loaded from _mp3Path asynchronously.
+                // isStart is set only if playback actually began.
+                audioMp3.clip = w.GetAudioClip(false, true, AudioType.MPEG);
                 audioMp3.playOnAwake = false;
                 audioMp3.volume = 0.3f;
-                audioMp3.Play();
                 slider.maxValue = audioMp3.clip.length;
+                audioMp3.Play();
                 if (audioMp3.isPlaying)
                 {
                     isStart = true;
                 }
-            }
+            }));
         }
         catch (Exception ex)
         {
@@ -589,6 +573,8 @@ public class s_duoren : MonoBehaviour
         // Finds the row currently bound to the drum. Because rows are rebound on every sort, this
         // follows the drum's current rank.
         var _curStu = _connObjList.Find((GameObject obj) => { return obj.GetComponent<model_durm>().durm.durmID == _stuid; });
+        // A drum without a row (past the 12 rows) scores without the star.
+        if (_curStu == null) { _addScore(_stuid); return; }
         // An order above 6 means the row is in the right column, so its position is converted
         // through that column.
         if (_curStu.GetComponent<model_durm>().durm.durmOrder > 6)
@@ -715,6 +701,7 @@ public class s_duoren : MonoBehaviour
         {
             isPlayPaizi = true;
             GameObject.Find("btn_jiepai").GetComponent<Image>().sprite = Resources.Load<Sprite>("_Ui/_yule/Metronome_n");
+            audioPaizi.volume = 1;
         }
 
         GameObject.Find("btn_stop").GetComponent<Image>().sprite = Resources.Load<Sprite>("_Ui/_yule/Progress_s");

@@ -57,6 +57,7 @@ public class s_duorenSelect : MonoBehaviour
             Sprite sp = Sprite.Create(texHttp, new Rect(0, 0, texHttp.width, texHttp.height), new Vector2(0.5f, 0.5f));
             user_img.sprite = sp;
         }
+        www.Dispose();
     }
     void _getUserInfo()
     {

@@ -213,10 +213,11 @@ public class s_jiemu : MonoBehaviour
         if (isStart)
         {
             // Times are rounded to two decimals before comparing, so the song counts as ended once
-            // the playhead reaches the clip length at 0.01 s precision.
+            // the playhead reaches the clip length at 0.01 s precision, or once the clip has
+            // stopped and its time is back at 0.
             decimal pos = Convert.ToDecimal(audioMp3.time.ToString("0.00"));
             decimal lenth = Convert.ToDecimal(audioMp3.clip.length.ToString("0.00"));
-            bool isCurr = pos >= lenth;
+            bool isCurr = !audioMp3.isPlaying || pos >= lenth;
             // isOver makes the end sequence run once. Clearing isStart also stops note spawning
             // and the metronome tick for later FixedUpdate calls.
             if (isCurr && !isOver)
@@ -351,10 +352,11 @@ public class s_jiemu : MonoBehaviour
         }
 
         this.mSecond++;
-        // Only the six centre-key lists are checked here. Once they are all empty, no more notes
-        // spawn, including side notes still waiting in their lists.
+        // Notes spawn while any centre-key or side-key list still holds notes.
         if (this._list30ALL.Count > 0 || this._list32ALL.Count > 0 || this._list34ALL.Count > 0 ||
-            this._list35ALL.Count > 0 || this._list37ALL.Count > 0 || this._list39ALL.Count > 0)
+            this._list35ALL.Count > 0 || this._list37ALL.Count > 0 || this._list39ALL.Count > 0 ||
+            this._list31All.Count > 0 || this._list33All.Count > 0 || this._list36All.Count > 0 ||
+            this._list38All.Count > 0 || this._list3aAll.Count > 0)
         {
             // The bar marker plays every four beats. At speed 120 that is every 2000 ticks.
             if (this.mSecond % Math.Round(mPaiziSecond * 1000 * 4, MidpointRounding.AwayFromZero) == 0)
@@ -372,69 +374,70 @@ public class s_jiemu : MonoBehaviour
     private void _get_createYinfu()
     {
         _timeStart = Convert.ToInt32(Time.time);
-        // Only the head of each list is checked. A note spawns only when the tick equals its
-        // computed tick exactly. Each key spawns at most one note per tick.
-        if (this._list30ALL.Count > 0 && this.mSecond == _get_yfTM(this._list30ALL[0]._yfTime))
+        // Only the head of each list is checked. A note spawns once the tick reaches its computed
+        // tick (a head already past it spawns on the next tick). Each key spawns at most one note
+        // per tick.
+        if (this._list30ALL.Count > 0 && this.mSecond >= _get_yfTM(this._list30ALL[0]._yfTime))
         {
             this._set_createYinfu(this._list30ALL[0]);
             this._list30ALL.RemoveAt(0);
         }
 
-        if (this._list32ALL.Count > 0 && this.mSecond == _get_yfTM(this._list32ALL[0]._yfTime))
+        if (this._list32ALL.Count > 0 && this.mSecond >= _get_yfTM(this._list32ALL[0]._yfTime))
         {
             this._set_createYinfu(this._list32ALL[0]);
             this._list32ALL.RemoveAt(0);
         }
 
-        if (this._list34ALL.Count > 0 && this.mSecond == _get_yfTM(this._list34ALL[0]._yfTime))
+        if (this._list34ALL.Count > 0 && this.mSecond >= _get_yfTM(this._list34ALL[0]._yfTime))
         {
             this._set_createYinfu(this._list34ALL[0]);
             this._list34ALL.RemoveAt(0);
         }
 
-        if (this._list35ALL.Count > 0 && this.mSecond == _get_yfTM(this._list35ALL[0]._yfTime))
+        if (this._list35ALL.Count > 0 && this.mSecond >= _get_yfTM(this._list35ALL[0]._yfTime))
         {
             this._set_createYinfu(this._list35ALL[0]);
             this._list35ALL.RemoveAt(0);
         }
 
-        if (this._list37ALL.Count > 0 && this.mSecond == _get_yfTM(this._list37ALL[0]._yfTime))
+        if (this._list37ALL.Count > 0 && this.mSecond >= _get_yfTM(this._list37ALL[0]._yfTime))
         {
             this._set_createYinfu(this._list37ALL[0]);
             this._list37ALL.RemoveAt(0);
         }
 
-        if (this._list39ALL.Count > 0 && this.mSecond == _get_yfTM(this._list39ALL[0]._yfTime))
+        if (this._list39ALL.Count > 0 && this.mSecond >= _get_yfTM(this._list39ALL[0]._yfTime))
         {
             this._set_createYinfu(this._list39ALL[0]);
             this._list39ALL.RemoveAt(0);
         }
 
-        if (this._list31All.Count > 0 && this.mSecond == _get_yfTM(this._list31All[0]._yfTime))
+        if (this._list31All.Count > 0 && this.mSecond >= _get_yfTM(this._list31All[0]._yfTime))
         {
             this._set_createYinfu(this._list31All[0]);
             this._list31All.RemoveAt(0);
         }
 
-        if (this._list33All.Count > 0 && this.mSecond == _get_yfTM(this._list33All[0]._yfTime))
+        if (this._list33All.Count > 0 && this.mSecond >= _get_yfTM(this._list33All[0]._yfTime))
         {
             this._set_createYinfu(this._list33All[0]);
             this._list33All.RemoveAt(0);
         }
 
-        if (this._list36All.Count > 0 && this.mSecond == _get_yfTM(this._list36All[0]._yfTime))
+        if (this._list36All.Count > 0 && this.mSecond >= _get_yfTM(this._list36All[0]._yfTime))
         {
             this._set_createYinfu(this._list36All[0]);
             this._list36All.RemoveAt(0);
         }
 
-        if (this._list38All.Count > 0 && this.mSecond == _get_yfTM(this._list38All[0]._yfTime))
+        if (this._list38All.Count > 0 && this.mSecond >= _get_yfTM(this._list38All[0]._yfTime))
         {
             this._set_createYinfu(this._list38All[0]);
             this._list38All.RemoveAt(0);
         }
 
-        if (this._list3aAll.Count > 0 && this.mSecond == _get_yfTM(this._list3aAll[0]._yfTime))
+        if (this._list3aAll.Count > 0 && this.mSecond >= _get_yfTM(this._list3aAll[0]._yfTime))
         {
             this._set_createYinfu(this._list3aAll[0]);
             this._list3aAll.RemoveAt(0);
@@ -568,10 +571,10 @@ public class s_jiemu : MonoBehaviour
         // from zero.
         _curDurm._reset();
         this.txtScore.text = "得分：0";
-        // On Android the clip is loaded asynchronously from _mp3Path, and isStart is set only
-        // inside the callback. In the Windows editor a clip bundled in Resources is used instead.
-        // On other platforms nothing plays and isStart stays false.
-        if (Application.platform == RuntimePlatform.Android)
+        // Outside the Windows editor the clip is loaded asynchronously from _mp3Path, and isStart
+        // is set only inside the callback. In the Windows editor a clip bundled in Resources is
+        // used instead.
+        if (Application.platform != RuntimePlatform.WindowsEditor)
         {
             StartCoroutine(pTool.tool_www(_mp3Path, (WWW w) =>
             {
@@ -747,6 +750,7 @@ public class s_jiemu : MonoBehaviour
         {
             isPlayPaizi = true;
             GameObject.Find("btn_jiepai").GetComponent<Image>().sprite = Resources.Load<Sprite>("_Ui/_yule/Metronome_n");
+            this.audioPaizi.volume = 1;
         }
         GameObject.Find("btn_stop").GetComponent<Image>().sprite = Resources.Load<Sprite>("_Ui/_yule/Progress_s");
         // The chart is read again and the countdown restarted on a short delay rather than inside

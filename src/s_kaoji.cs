@@ -194,8 +194,8 @@ public class s_kaoji : MonoBehaviour {
         mPaiziSecond=(decimal)60/(decimal)midiObj._Speed;
 
         // The clip length sets how many bars are built, so bars are only listed once a clip is
-        // loaded. On any platform other than Android and the Windows editor nothing gets built.
-        if (Application.platform == RuntimePlatform.Android) 
+        // loaded. Outside the Windows editor the chosen song is loaded.
+        if (Application.platform != RuntimePlatform.WindowsEditor) 
         {            
             StartCoroutine(pTool.tool_www(_mp3Path,(WWW wwwClip)=>{
                 _audioSource.clip=wwwClip.GetAudioClip();
@@ -254,9 +254,12 @@ public class s_kaoji : MonoBehaviour {
         }
         else{
             // The layout is chosen by how many notes the first beat of bar 1 holds (4, 3 or 2),
-            // giving 2, 3 or 4 bars per row. Any other count leaves _allLines at 1 and shows the
-            // two-note prefab.
+            // giving 2, 3 or 4 bars per row. Any other count (a rest, one note) takes the two-note
+            // layout, whose prefab it shows.
             _countFor_1paizi =_listXiaojie[0]._paizi1._yinfulist.Count;
+            if(_countFor_1paizi !=4 && _countFor_1paizi !=3){
+                _countFor_1paizi =2;
+            }
             if(_countFor_1paizi ==4){
                 _allLines=Mathf.Ceil(_listXiaojie.Count/2f);
             }
@@ -496,8 +499,7 @@ public class s_kaoji : MonoBehaviour {
         }
 
         // After every three rows' worth of beats (for example 3*8 = 24 in the four-note layout),
-        // the score scrolls up three rows. If the layout count matches no case, _rcount stays 0
-        // and the modulo throws.
+        // the score scrolls up three rows.
         if(_runIndex % (_scrollLineCount*_rcount) ==0 ){             
             _parentTrans.localPosition +=new Vector3(0,197*_scrollLineCount,0); 
         }

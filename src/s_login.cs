@@ -27,7 +27,7 @@ public class s_login : MonoBehaviour {
     private int _dataIndex;
     private int _dataCount;
     private List<model_data> listdata;
-    private String _uptURL = "http://update.example/mobile/";
+    private String _uptURL = "https://update.example/mobile/";
     private model_sound _model = new model_sound();
     public static string _sceneName;//登陆后进入的场景（课堂选择进入时设置）
 
@@ -275,9 +275,9 @@ public class s_login : MonoBehaviour {
                 string _apkNameLocal = Application.persistentDataPath + "/" + fileName;
                 StartCoroutine(wwwHttp_upt(fileName: fileName, _onComplate: delegate (DownloadHandler data1) {
                     byte[] bt = data1.data;
-                    FileStream fileStream = new FileStream(_apkNameLocal, FileMode.Create, FileAccess.Write);
-                    fileStream.Write(bt, 0, bt.Length);
-                    fileStream.Close();
+                    using (FileStream fileStream = new FileStream(_apkNameLocal, FileMode.Create, FileAccess.Write)) {
+                        fileStream.Write(bt, 0, bt.Length);
+                    }
                     _install(_apkNameLocal);
                     return;
                },_onLoadding:null));
@@ -378,41 +378,44 @@ public class s_login : MonoBehaviour {
     /// </summary>
     /// <returns></returns>
     IEnumerator _uptRes_yule() {
-        model_res _res = _model.resList[_dataIndex];
-        try {
-            this._checkData(_res);
-            string[] m_test = _res.FILE_SIZE.Split(',');
-            bool isMusic = pTool.tCheckPath(_res.RES_MUSIC, 2);
-            bool isJson = pTool.tCheckPath(_res.RES_CONFIG_FILE_J, 2);
-            bool isPencil = pTool.tCheckPath(_res.RES_CONFIG_FILE_P, 2);
-            bool isKeybord = pTool.tCheckPath(_res.RES_CONFIG_FILE_K, 2);
-            alert(string.Format("正在检测本地资源（{0}/{1}）...", _dataIndex + 1, _dataCount));
-            if (isMusic && // 音乐
-                isJson && // json文件
-                isPencil &&
-                isKeybord && m_test.Length == 4) {
+        //资源列表为空时不检测，直接写入本地
+        if (_dataIndex < _dataCount) {
+            model_res _res = _model.resList[_dataIndex];
+            try {
+                this._checkData(_res);
+                string[] m_test = _res.FILE_SIZE.Split(',');
+                bool isMusic = pTool.tCheckPath(_res.RES_MUSIC, 2);
+                bool isJson = pTool.tCheckPath(_res.RES_CONFIG_FILE_J, 2);
+                bool isPencil = pTool.tCheckPath(_res.RES_CONFIG_FILE_P, 2);
+                bool isKeybord = pTool.tCheckPath(_res.RES_CONFIG_FILE_K, 2);
+                alert(string.Format("正在检测本地资源（{0}/{1}）...", _dataIndex + 1, _dataCount));
+                if (isMusic && // 音乐
+                    isJson && // json文件
+                    isPencil &&
+                    isKeybord && m_test.Length == 4) {
 
-                bool isEqual = false;
+                    bool isEqual = false;
 
-                if (this.getFileSize(_res.RES_MUSIC) != long.Parse(m_test[0])) {
-                    isEqual = true;
-                } else if (this.getFileSize(_res.RES_CONFIG_FILE_J) != long.Parse(m_test[1])) {
-                    isEqual = true;
-                } else if (this.getFileSize(_res.RES_CONFIG_FILE_P) != long.Parse(m_test[2])) {
-                    isEqual = true;
-                } else if (this.getFileSize(_res.RES_CONFIG_FILE_K) != long.Parse(m_test[3])) {
-                    isEqual = true;
+                    if (this.getFileSize(_res.RES_MUSIC) != long.Parse(m_test[0])) {
+                        isEqual = true;
+                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_J) != long.Parse(m_test[1])) {
+                        isEqual = true;
+                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_P) != long.Parse(m_test[2])) {
+                        isEqual = true;
+                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_K) != long.Parse(m_test[3])) {
+                        isEqual = true;
+                    }
+                    if (isEqual) {
+                        File.Delete(pTool.tGetpath(_res.RES_MUSIC, 2));
+                        File.Delete(pTool.tGetpath(_res.RES_CONFIG_FILE_J, 2));
+                        File.Delete(pTool.tGetpath(_res.RES_CONFIG_FILE_P, 2));
+                        File.Delete(pTool.tGetpath(_res.RES_CONFIG_FILE_K, 2));
+                    } 
                 }
-                if (isEqual) {
-                    File.Delete(pTool.tGetpath(_res.RES_MUSIC, 2));
-                    File.Delete(pTool.tGetpath(_res.RES_CONFIG_FILE_J, 2));
-                    File.Delete(pTool.tGetpath(_res.RES_CONFIG_FILE_P, 2));
-                    File.Delete(pTool.tGetpath(_res.RES_CONFIG_FILE_K, 2));
-                } 
+            } catch (Exception e) {
+                Debug.Log(e.Message);
+                throw e;
             }
-        } catch (Exception e) {
-            Debug.Log(e.Message);
-            throw e;
         }
         yield return new WaitForSeconds(0.05f);
         _dataIndex++;

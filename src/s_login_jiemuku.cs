@@ -223,6 +223,7 @@ public class s_login_jiemuku : MonoBehaviour       //节目库的登录界面
                         _showMsg(_msg.message);
                         w_info(zhanghao, pwd1);
                         read_info();
+                        ipt_log_pwd.text = pwd1;//密码只留在本次登录框里
                         obj_reg.SetActive(false);
                     }
                     else
@@ -344,7 +345,7 @@ public class s_login_jiemuku : MonoBehaviour       //节目库的登录界面
         StreamWriter sw = new StreamWriter(_fs, System.Text.Encoding.UTF8);
 
         sw.WriteLine(loginname);
-        sw.WriteLine(pwd);
+        sw.WriteLine(string.Empty);//只记住账号，密码不保存
 
         sw.Close();
         _fs.Close();
@@ -384,7 +385,7 @@ public class s_login_jiemuku : MonoBehaviour       //节目库的登录界面
     /// <returns></returns>
     IEnumerator wwwHttp(string actionName, List<string[]> para, www_compate _onComplate, www_loadding _onLoadding, bool isRes=false)
     {
-        string url = "http://www.musicapp.example/jmusers/" + actionName + ".do";
+        string url = "https://www.musicapp.example/jmusers/" + actionName + ".do";
 
         if (isRes)
         {
@@ -419,6 +420,14 @@ public class s_login_jiemuku : MonoBehaviour       //节目库的登录界面
                 Debug.Log(www.downloadProgress);
             }
         }
+        //网络异常或服务器出错：提示并恢复按钮
+        if (www.responseCode != 200)
+        {
+            _allowLogin = true;
+            _allowReg = true;
+            if (obj_reg.activeSelf) { _showMsg("请求异常"); } else { txt_msg_login.text = "请求异常"; }
+        }
+        www.Dispose();
     }
 
     /// <summary>
@@ -444,13 +453,13 @@ public class s_login_jiemuku : MonoBehaviour       //节目库的登录界面
                         //write to local
                         pTool.tWriteFileContent(p_Config.data_res, JsonMapper.ToJson(_msg.resList));
                         txt_msg_login.text = "下载成功！请登录！";
+                        isResExit = true;
                     }
                     else
                     {
                         Debug.Log("请求异常");
                         txt_msg_login.text = "请求异常";
                     }
-                    isResExit = true;
                 }
             ,
             null, true

@@ -181,6 +181,7 @@ public class s_soundlist : MonoBehaviour
 
             user_img.sprite = _sp;
         }
+        wwww.Dispose();
     }
 
     /// <summary>
@@ -424,6 +425,7 @@ public class s_soundlist : MonoBehaviour
         {
             _showMsg("您的网络很不给力，请检查网络...");
         }
+        www.Dispose();
     }
 
     private delegate void www_compate(DownloadHandler data);
@@ -534,7 +536,7 @@ public class s_soundlist : MonoBehaviour
         }
         else
         {
-            int k = p_GlobalVariable.page_index % 3;
+            int k = (p_GlobalVariable.page_index - 1) % _listDian.Count;
             _listDian[k].GetComponent<Image>().sprite = _dianYes;
         }
         txt_PageCount.text = string.Format("总数：{0}", _soundListA.Count);

@@ -104,10 +104,10 @@ public class s_soundlist_kaoji : MonoBehaviour
         }
         else
         {
-            int k = _curPageIndex % 3;
+            int k = (_curPageIndex - 1) % _listDian.Count;
             _listDian[k].GetComponent<Image>().sprite = _dianYes;
         }
-        txt_PageCount.text = string.Format("总数：{0}", _soundList.Count);
+        txt_PageCount.text = string.Format("总数：{0}", _soundListCur.Count);
         txt_PageInfo.text = string.Format("第{0}/{1}页", _curPageIndex, _CurPageCount);
         _listPageData.Clear();
         int _curIndex = (_curPageIndex - 1) * _curPageSize;

@@ -76,13 +76,13 @@ public class ClassroomTests
         Assert.Equal("k08", p_GlobalVariable.GV_CurSound_kaoji.RES_ID);
     }
 
-    static Play Exam(int perBeat) => new Play("s_kaoji", before: dir =>
+    static Play Exam(int perBeat, int rest = 0) => new Play("s_kaoji", before: dir =>
     {
         p_GlobalVariable.GV_curClass = new model_class { CLASS_ID = "c01" };
         p_GlobalVariable.GV_CurSound_kaoji = new model_res_kaoji { RES_ID = "k01", RES_NAME = "T", TYPE_FLAG = "1", RES_SPEED = 120, RES_MUSIC = "beat1.mp3", RES_CONFIG_FILE = "t.json" };
         File.Copy(Path.Combine(Play.Server.DataDir, "uploadFiles/res/yule/beat1.mp3"), Play.Res(dir, "beat1.mp3"));
         var keys = new[] { "30", "32", "34", "35" };
-        var notes = Enumerable.Range(1, 8 * perBeat).Select(i => new midiYinfu { _yfTime = i * 500 / perBeat, _yfKey = keys[(i - 1) % perBeat + 4 - perBeat] }).ToList();
+        var notes = Enumerable.Range(1, 8 * perBeat).Select(i => new midiYinfu { _yfTime = i * 500 / perBeat, _yfKey = keys[(i - 1) % perBeat + 4 - perBeat] }).Skip(rest).ToList();
         File.WriteAllText(Play.Res(dir, "t.json"), JsonMapper.ToJson(new midModel { _Speed = 120, _Jiepai = new[] { 4, 4 }, _TrackList = new() { new midiTrack { _trackKey = "30", _trackList = notes } } }));
         File.WriteAllText(User(dir, "js_data_kaoji.json"), "[{\"RES_ID\":\"k01\",\"CLASS_ID\":\"c01\",\"ISSTORE\":\"N\",\"TOTAL\":0,\"ADOPT\":0}]");
     });
@@ -127,6 +127,15 @@ public class ClassroomTests
         Assert.Equal((1, 0), ((int)rec["TOTAL"], (int)rec["ADOPT"]));
         p.Do("click btn_back");
         Assert.True(p.Until(() => Engine.ActiveScene == "s_soundlist_kaoji", 3));
+    }
+
+    [Fact]
+    public void J23_a_score_opening_with_a_rest_is_laid_out_and_runs_to_its_result()
+    {
+        var p = Exam(2, rest: 1);
+        Assert.True(p.Until(() => p.Active("_panelMaskOver"), 20));
+        Assert.Equal(8, Object.FindObjectsOfType<pref_kaoji2>().Length);
+        Assert.True(p.Active("img_over_bg_fail"));
     }
 
     [Fact]

@@ -33,10 +33,11 @@ public class DrumTests
     [Fact]
     public void J18_each_drums_hits_score_on_its_row_the_rows_rerank_and_the_end_ranks_every_drum()
     {
-        var p = new Play("s_duoren", RuntimePlatform.WindowsEditor, Setup("2200:30 2600:37"));
+        var p = new Play("s_duoren", RuntimePlatform.WindowsEditor, Setup("900:34 2200:30 2600:37"));
         p.Wait(0.2f);
         Assert.Equal("链接人数：2人", p.Text("txtName"));
         Assert.Equal("一号鼓", Row(0));
+        Assert.True(p.Until(() => UnityEngine.Object.FindObjectsOfType<pref_yinfu>().Any(y => y.v_key == "34"), 6));  // earlier than the trip time: sent at once
         Assert.True(InZone(p, "30"));
         p.Do("key A");
         Assert.True(p.Until(() => p_GlobalVariable._listSelectConnDurm.Any(d => d.durmScore == 10), 2));
@@ -58,6 +59,16 @@ public class DrumTests
     }
 
     [Fact]
+    public void J18_a_drum_past_the_twelve_rows_still_scores()
+    {
+        string drums = "[" + string.Join(",", Enumerable.Range(1, 13).Select(i => "{\"durmID\":\"d" + i + "\",\"durmName\":\"d" + i + "\",\"durmState\":1}")) + "]";
+        var p = new Play("s_duoren", RuntimePlatform.WindowsEditor, Setup("2200:30", drums));
+        Assert.True(InZone(p, "30"));
+        p.Do("call s_duoren _track d13 30");
+        Assert.True(p.Until(() => p_GlobalVariable._listSelectConnDurm.First(d => d.durmID == "d13").durmScore == 10, 2));
+    }
+
+    [Fact]
     public void J18_fewer_than_two_selected_drums_start_no_round()
     {
         var p = new Play("s_duoren", RuntimePlatform.WindowsEditor, Setup("2200:30", Drums.Replace("\"durmState\":1},{\"durmID\":\"d2\",\"durmName\":\"二号鼓\",\"durmState\":1", "\"durmState\":1},{\"durmID\":\"d2\",\"durmName\":\"二号鼓\",\"durmState\":0")));
@@ -68,7 +79,9 @@ public class DrumTests
     [Fact]
     public void J19_program_round_hits_centre_keys_bursts_side_notes_shows_the_result_and_restarts_the_same_notes()
     {
-        var p = new Play("s_jiemu", before: Setup("2200:30 2300:31 2400:3a 2600:32"));
+        var p = new Play("s_jiemu", before: Setup("900:34 2200:30 2300:31 2400:3a 2600:32"));
+        Assert.True(InZone(p, "34"));  // earlier than the trip time: sent at once
+        p.Do("key D");
         Assert.True(InZone(p, "30"));
         p.Do("key A");
         var s = (s_jiemu)p.Get<s_jiemu>();
@@ -78,17 +91,17 @@ public class DrumTests
         Assert.True(InZone(p, "32"));
         p.Do("key S");
         Assert.True(p.Until(() => p.Active("Image_light"), 5));
-        Assert.Equal(new[] { "0", "2", "20", "20" }, new[] { p.Text("txtMiss"), p.Text("txtPerfect"), p.Text("txtScore1"), p.Text("txtTotalScore1") });
-        // a restart plays the same two centre notes again, not twice as many
+        Assert.Equal(new[] { "0", "3", "30", "30" }, new[] { p.Text("txtMiss"), p.Text("txtPerfect"), p.Text("txtScore1"), p.Text("txtTotalScore1") });
+        // a restart plays the same three centre notes again, not twice as many
         p.Do("click btn_restart");
         Assert.True(p.Until(() => p.Active("Image_light"), 8));
-        Assert.Equal(new[] { "2", "0", "0", "20" }, new[] { p.Text("txtMiss"), p.Text("txtPerfect"), p.Text("txtScore1"), p.Text("txtTotalScore1") });
+        Assert.Equal(new[] { "3", "0", "0", "30" }, new[] { p.Text("txtMiss"), p.Text("txtPerfect"), p.Text("txtScore1"), p.Text("txtTotalScore1") });
     }
 
     [Fact]
     public void J20_the_round_opens_the_manager_a_click_toggles_a_drums_state_and_mark_and_back_returns_with_it()
     {
-        var p = new Play("s_duoren", RuntimePlatform.WindowsEditor, Setup("2200:30"));
+        var p = new Play("s_duoren", RuntimePlatform.WindowsPlayer, Setup("2200:30"));
         p.Do("click btn_durmManager");
         Assert.True(p.Until(() => Engine.ActiveScene == "s_durmManager", 3));
         p.Wait(0.3f);
@@ -99,6 +112,8 @@ public class DrumTests
         Assert.True(p.Until(() => Engine.ActiveScene == "s_duoren", 3));
         p.Wait(0.2f);
         Assert.Equal(new[] { "二号鼓", "三号鼓" }, p_GlobalVariable._listSelectConnDurm.Select(d => d.durmName));
+        Assert.True(p.Until(() => p.Get<s_duoren>().audioMp3.isPlaying, 6));
+        Assert.Equal("t", p.Get<s_duoren>().audioMp3.clip.name);  // the Windows build plays the chosen song
     }
 
     static string[] Marks() => UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.name == "_model(Clone)").Select(b => b.GetComponent<UnityEngine.UI.Image>().sprite.name).ToArray();

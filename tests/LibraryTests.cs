@@ -46,7 +46,7 @@ public class LibraryTests
         p.Do("type ipt_reg_zhanghao " + account, "click btn_reg_ok");
         Assert.True(p.Until(() => p.Text("txt_msg") == "* 注册成功"));
         Assert.False(p.Active("obj_reg"));
-        Assert.Equal(account + "\na1\n", Fck(p).TrimStart('\uFEFF').Replace("\r", ""));
+        Assert.Equal(account + "\n\n", Fck(p).TrimStart('\uFEFF').Replace("\r", ""));  // the account is remembered, not the password
         Assert.Equal(account, p.Get<s_login_jiemuku>().ipt_login_zhanghao.text);
     }
 
@@ -65,11 +65,13 @@ public class LibraryTests
         p.Wait(0.1f);
         Assert.Equal("数据下载完成！", p.Text("txt_msg_login"));
         Assert.Equal(account, p.Get<s_login_jiemuku>().ipt_login_zhanghao.text);
-        p.Do("click btn_login");
+        p.Do("network off", "click btn_login");  // a failed request shows its message and allows another try
+        Assert.True(p.Until(() => p.Text("txt_msg_login") == "请求异常"));
+        p.Do("network on", "click btn_login");
         Assert.True(p.Until(() => p.Text("txt_msg_login") == "账号或密码错误"));
         p.Do("type ipt_log_pwd pw", "click btn_login");
         Assert.True(p.Until(() => Engine.ActiveScene == "s_soundlist"));
-        Assert.Equal(account + "\npw\n", Fck(p).TrimStart('\uFEFF').Replace("\r", ""));
+        Assert.Equal(account + "\n\n", Fck(p).TrimStart('\uFEFF').Replace("\r", ""));
         Assert.True(p_GlobalVariable.isJiemuku);
         Assert.Equal("btn_type_hot", p_GlobalVariable.page_types);
         Assert.Equal("JIEMU", p_GlobalVariable.GV_CurType);

@@ -130,6 +130,10 @@ public class RoundTests
         Assert.Equal("durm0", pad._stuID);
         Result(p, "1", "1", "10", "20", "c");
         Assert.Equal(10, Best(p, "HIGHEST_SCORE_J"));
+        // a note earlier than the lane's trip time is sent at once and can still be missed
+        p = Round("s_danren", 1, 1, Chart("34@900"), "PK", RuntimePlatform.WindowsEditor);
+        Assert.True(p.Until(() => p.Active("_jiesuanPanel"), 10));
+        Assert.Equal("1", p.Text("txtMiss"));
     }
 
     [Fact]
@@ -138,7 +142,7 @@ public class RoundTests
         var p = Round("s_danren_test", 2, 1, Chart());
         var ble = p.Get<BluetoothController>();
         StrikeWhenIn(p, "30", "click pad_30");
-        Result(p, "1", "0", "10", "20", "c"); // its perfect box shows the running combo, which the later miss reset
+        Result(p, "1", "1", "10", "20", "c"); // the perfect box counts every hit, though the later miss reset the combo
         p.Do("click btn_restart");
         Assert.True(p.Until(() => Engine.ActiveScene == "s_danren_test", 4));
         Assert.True(ble != null);

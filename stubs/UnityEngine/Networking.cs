@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW, WWWForm, UnityWebRequest and DownloadHandler: each request runs on the thread pool over HttpClient (every http(s) URL through Settings.MapUrl to the stand-in server) or reads a local file (file://, also Android's backslash form).
+// Stand-in for Unity's WWW, WWWForm, UnityWebRequest and DownloadHandler: each request runs on the thread pool over HttpClient (every http(s) URL through Settings.MapUrl to the stand-in server) or reads a local file (file:// with forward slashes, as a URL must have).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +51,7 @@ namespace UnityEngine
             if (file || Path.IsPathRooted(url))
             {
                 string p = url;
-                if (file) { p = url.Substring(5).Replace('\\', '/').TrimStart('/'); if (!(p.Length > 1 && p[1] == ':')) p = "/" + p; }
+                if (file) { p = url.Substring(5).TrimStart('/'); if (!(p.Length > 1 && p[1] == ':')) p = "/" + p; }
                 var fs = File.OpenRead(p);
                 await Copy(fs, fs.Length);
                 Code = 200;
@@ -122,7 +122,7 @@ namespace UnityEngine.Networking
         public UnityWebRequest webRequest { get; internal set; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly string _url, _method;
         readonly WWWForm _form;
@@ -148,5 +148,6 @@ namespace UnityEngine.Networking
         public string error => isDone ? _t.Error : null;
         public long responseCode => _t == null ? -1 : _t.Code;
         public float downloadProgress => _t == null ? -1f : _t.Progress;
+        public void Dispose() => _t?.Abort();
     }
 }
