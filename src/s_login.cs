@@ -321,6 +321,7 @@ public class s_login : MonoBehaviour {
         } else {
             alert("您的网络很不给力...请检查您的网络状况");
         }
+        w.Dispose();
     }
 
     //apk的安装
@@ -538,6 +539,7 @@ public class s_login : MonoBehaviour {
         } else {
             alert("您的网络很不给力，请检查网络...");
         }
+        w.Dispose();
     }
 
     /// <summary>
