@@ -202,8 +202,8 @@ public class s_jiemu_new : MonoBehaviour
         {
             // Both times are rounded to two decimals before comparing, so the stage ends once
             // playback reaches the clip length to the hundredth. For example, 183.456 becomes
-            // 183.46.
-            if (Convert.ToDecimal(_clip_mp3.time.ToString("0.00")) < Convert.ToDecimal(_clip_mp3.clip.length.ToString("0.00")))
+            // 183.46. A clip that has stopped (its time back at 0) ends it too, as in s_danren_new.
+            if (Convert.ToDecimal(_clip_mp3.time.ToString("0.00")) < Convert.ToDecimal(_clip_mp3.clip.length.ToString("0.00")) && _clip_mp3.isPlaying)
             {
                 _slider.value = _clip_mp3.time;
 				txtName.text = string.Format("{0}/{1}", p_Func._convertTime (_clip_mp3.time), p_Func._convertTime (_clip_mp3.clip.length));
