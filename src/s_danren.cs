@@ -150,8 +150,7 @@ public class s_danren : MonoBehaviour
           isPlayPaizi = false;
           isOver = true;
           StopAllCoroutines();
-          float _delaytime = 0.3f;
-          Invoke("_gameOver", _delaytime);
+          Invoke("_gameOver", 0.3f);
        }
        else
        {
@@ -189,13 +188,12 @@ public class s_danren : MonoBehaviour
 		foreach (midiTrack trackObj in midiObj._TrackList)
 		{
 			//每一只手上的音符列表
-			List<midiYinfu> yfList3;
-			yfList3 = trackObj._trackList;
-			foreach (midiYinfu item3 in yfList3)
+			List<midiYinfu> yfList = trackObj._trackList;
+			foreach (midiYinfu yinfu in yfList)
 			{
-        if(p_Config._keyList.Contains(item3._yfKey))
+        if(p_Config._keyList.Contains(yinfu._yfKey))
         {
-          _listALL.Add(item3);
+          _listALL.Add(yinfu);
         }
 			}
 		}

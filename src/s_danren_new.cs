@@ -343,9 +343,9 @@ public class s_danren_new : MonoBehaviour
             // p_Config._keyList are kept. A key outside the six lanes would get an empty pool name
             // from getKV and no parent lane.
             _listALL.Clear();
-            foreach (midiTrack tkey in midiObj._TrackList)
+            foreach (midiTrack track in midiObj._TrackList)
             {
-                foreach (midiYinfu yf in tkey._trackList)
+                foreach (midiYinfu yf in track._trackList)
                 {
                     if (p_Config._keyList.Contains(yf._yfKey))
                     {
@@ -825,7 +825,7 @@ public class s_danren_new : MonoBehaviour
     }
     void refresh_ble_statu()
     {
-        bool bo = false;
+        bool isConnected = false;
         // Shows connected if any listed device has ble_statu 1. With an empty list, it shows not
         // connected.
         foreach (var item in s_bluetooth.bluetooth_list)
@@ -834,11 +834,11 @@ public class s_danren_new : MonoBehaviour
             {
                 btn_ble_text.text = "已连接";
                 btn_ble_text.color = Color.yellow;
-                bo = true;
+                isConnected = true;
                 break;
             }
         }
-        if (!bo)
+        if (!isConnected)
         {
             btn_ble_text.text = "未连接";
             btn_ble_text.color = Color.red;

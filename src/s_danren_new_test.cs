@@ -387,17 +387,17 @@ public class s_danren_new_test : MonoBehaviour
     private void _addYf_line()
     {
         // The song length in milliseconds.
-        var tt = Convert.ToDecimal(_clip_mp3.clip.length * 1000);
+        var songMs = Convert.ToDecimal(_clip_mp3.clip.length * 1000);
 
         // A line goes every 4 beats, which is why the loop below only places one at every multiple
         // of this step.
         var tempLineCreate = mPaiziSecond * 4 * Convert.ToDecimal(speed);
         // The loop bound is the rounded count of beat steps, taken with the same speed scaling as
         // the step.
-        var vl = Convert.ToInt32(Math.Round(tt / (mPaiziSecond * Convert.ToDecimal(speed)),
+        var beatCount = Convert.ToInt32(Math.Round(songMs / (mPaiziSecond * Convert.ToDecimal(speed)),
             MidpointRounding.AwayFromZero));
 
-        for (var i = 1; i < vl; i++)
+        for (var i = 1; i < beatCount; i++)
         {
             _y = Convert.ToSingle(i * tempLineCreate) * p_Config._speedCreate + p_Config._jianju;
             // Lines at or below 1050 are skipped, so no line appears in the low start region.

@@ -171,8 +171,8 @@ public class s_duoren : MonoBehaviour
             // Both times are rounded to two decimals before comparing, so the end is detected when
             // the playhead reaches the clip length at that precision, or when the clip has stopped
             // and its time is back at 0.
-            bool isover = !audioMp3.isPlaying || Convert.ToDecimal(audioMp3.time.ToString("0.00")) >= Convert.ToDecimal(audioMp3.clip.length.ToString("0.00"));
-            if (isover && !isOver)
+            bool isEnd = !audioMp3.isPlaying || Convert.ToDecimal(audioMp3.time.ToString("0.00")) >= Convert.ToDecimal(audioMp3.clip.length.ToString("0.00"));
+            if (isEnd && !isOver)
             {
                 isStart = false;
                 isPlayPaizi = false;
@@ -371,32 +371,32 @@ public class s_duoren : MonoBehaviour
 
         for (int i = 0; i < _listALL.Count; i++)
         {
-            midiYinfu _td = new midiYinfu();
-            _td._yfKey = _listALL[i]._yfKey;
-            _td._yfTime = _listALL[i]._yfTime;
+            midiYinfu _laneYinFu = new midiYinfu();
+            _laneYinFu._yfKey = _listALL[i]._yfKey;
+            _laneYinFu._yfTime = _listALL[i]._yfTime;
             if (_listALL[i]._yfKey.Equals("30"))
             {
-                _list30ALL.Add(_td);
+                _list30ALL.Add(_laneYinFu);
             }
             else if (_listALL[i]._yfKey.Equals("32"))
             {
-                _list32ALL.Add(_td);
+                _list32ALL.Add(_laneYinFu);
             }
             else if (_listALL[i]._yfKey.Equals("34"))
             {
-                _list34ALL.Add(_td);
+                _list34ALL.Add(_laneYinFu);
             }
             else if (_listALL[i]._yfKey.Equals("35"))
             {
-                _list35ALL.Add(_td);
+                _list35ALL.Add(_laneYinFu);
             }
             else if (_listALL[i]._yfKey.Equals("37"))
             {
-                _list37ALL.Add(_td);
+                _list37ALL.Add(_laneYinFu);
             }
             else if (_listALL[i]._yfKey.Equals("39"))
             {
-                _list39ALL.Add(_td);
+                _list39ALL.Add(_laneYinFu);
             }
         }
 
@@ -515,8 +515,7 @@ public class s_duoren : MonoBehaviour
 
     private void _yinfuCallback_MISS(pref_yinfu yinfu)
     {
-        string _tempV_key = yinfu.v_key;
-        p_GameObjectPool.Instance._pool_set(_tempV_key, yinfu.gameObject);
+        p_GameObjectPool.Instance._pool_set(yinfu.v_key, yinfu.gameObject);
     }
     private void _yinfuCallback_Perfect(string uid, string key, GameObject btnTrack, GameObject yinfu)
     {
@@ -569,7 +568,7 @@ public class s_duoren : MonoBehaviour
 
     void _showStarOrBounmb(string _stuid, GameObject _parentBtn)
     {
-        Vector3 _vector3 = Vector3.zero;
+        Vector3 _posStar = Vector3.zero;
         // Finds the row currently bound to the drum. Because rows are rebound on every sort, this
         // follows the drum's current rank.
         var _curStu = _connObjList.Find((GameObject obj) => { return obj.GetComponent<model_durm>().durm.durmID == _stuid; });
@@ -579,15 +578,15 @@ public class s_duoren : MonoBehaviour
         // through that column.
         if (_curStu.GetComponent<model_durm>().durm.durmOrder > 6)
         {
-            _vector3 = GameObject.Find("list_right").transform.TransformPoint(_curStu.GetComponent<RectTransform>().localPosition);
+            _posStar = GameObject.Find("list_right").transform.TransformPoint(_curStu.GetComponent<RectTransform>().localPosition);
         }
         else
         {
-            _vector3 = GameObject.Find("list_left").transform.TransformPoint(_curStu.GetComponent<RectTransform>().localPosition);
+            _posStar = GameObject.Find("list_left").transform.TransformPoint(_curStu.GetComponent<RectTransform>().localPosition);
         }
         // Converts the row position into the button's space so the star can fly from the button to
         // the row.
-        _vector3 = _parentBtn.transform.InverseTransformPoint(_vector3);
+        _posStar = _parentBtn.transform.InverseTransformPoint(_posStar);
 
         GameObject star;
         // Stars are pooled: a new one is created only when none are free, and each goes back to
@@ -606,7 +605,7 @@ public class s_duoren : MonoBehaviour
 
         star.transform.SetParent(_parentBtn.GetComponent<RectTransform>());
         star.GetComponent<Transform>().localPosition = Vector3.zero;
-        star.GetComponent<Transform>().DOLocalMove(_vector3, 0.3f).OnComplete(() =>
+        star.GetComponent<Transform>().DOLocalMove(_posStar, 0.3f).OnComplete(() =>
         {
             star.SetActive(false);
             _listStar.Add(star);

@@ -217,10 +217,10 @@ public class s_jiemu : MonoBehaviour
             // stopped and its time is back at 0.
             decimal pos = Convert.ToDecimal(audioMp3.time.ToString("0.00"));
             decimal lenth = Convert.ToDecimal(audioMp3.clip.length.ToString("0.00"));
-            bool isCurr = !audioMp3.isPlaying || pos >= lenth;
+            bool isEnd = !audioMp3.isPlaying || pos >= lenth;
             // isOver makes the end sequence run once. Clearing isStart also stops note spawning
             // and the metronome tick for later FixedUpdate calls.
-            if (isCurr && !isOver)
+            if (isEnd && !isOver)
             {
                 isStart = false;
                 isPlayPaizi = false;
@@ -538,16 +538,16 @@ public class s_jiemu : MonoBehaviour
         // The combo number is shown only from the second hit in a row onward.
         if (this._curDurm.durmLianji > 1) this._showMissOrPerfect(1, true);
         else this._showMissOrPerfect(1, false);
-        Vector3 v3 = Vector3.zero;
+        Vector3 _posStar = Vector3.zero;
         // The score label position is converted into the button's local space. This lets the star,
         // parented to the button, fly to the label from the local origin.
-        v3 = GameObject.Find("Panel_top").transform.TransformPoint(this.txtScore.transform.localPosition);
-        v3 = btnTrack.transform.InverseTransformPoint(v3);
+        _posStar = GameObject.Find("Panel_top").transform.TransformPoint(this.txtScore.transform.localPosition);
+        _posStar = btnTrack.transform.InverseTransformPoint(_posStar);
 
         if (starM == null) starM = Resources.Load<GameObject>("_Pref/stars");
         GameObject star = Instantiate<GameObject>(starM, btnTrack.GetComponent<RectTransform>());
         star.GetComponent<Transform>().localPosition = Vector3.zero;
-        star.GetComponent<Transform>().DOLocalMove(v3, 0.4f).OnComplete(() =>
+        star.GetComponent<Transform>().DOLocalMove(_posStar, 0.4f).OnComplete(() =>
         {
             Destroy(star);
             // The score text changes only when the star arrives, 0.4 s after the hit, not on the

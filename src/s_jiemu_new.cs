@@ -363,13 +363,13 @@ public class s_jiemu_new : MonoBehaviour
     {
         // This reads the loaded clip's length, so it must run after _loadMp3 has assigned the
         // clip.
-        decimal _n = Convert.ToDecimal(_clip_mp3.clip.length*1000);
+        decimal _audioLength = Convert.ToDecimal(_clip_mp3.clip.length*1000);
         // This is the milliseconds in four beats, the spacing between beat lines. At 0.5 s per
         // beat that is 2000 ms.
         decimal _space = mPaiziSecond * 4000;
         // This is the number of four-beat bars in the clip, rounded away from zero. For example, a
         // 180 s clip at 2000 ms per bar gives 90.
-        int count = Convert.ToInt32(Math.Round(_n / (mPaiziSecond * 4000), MidpointRounding.AwayFromZero));
+        int count = Convert.ToInt32(Math.Round(_audioLength / (mPaiziSecond * 4000), MidpointRounding.AwayFromZero));
         // Starting at 1 skips a line at time zero.
         for (int i = 1; i < count; i++)
         {
@@ -669,10 +669,10 @@ public class s_jiemu_new : MonoBehaviour
     }
     private void _linesParent_clear(Transform trans)
     {
-        zpref_line[] _zpref_yinfu = trans.GetComponentsInChildren<zpref_line>();
-        for (int i = _zpref_yinfu.Length - 1; i >= 0; i--)
+        zpref_line[] _zpref_line = trans.GetComponentsInChildren<zpref_line>();
+        for (int i = _zpref_line.Length - 1; i >= 0; i--)
         {
-            Destroy(_zpref_yinfu[i].gameObject);
+            Destroy(_zpref_line[i].gameObject);
         }
     }
 
