@@ -83,10 +83,10 @@ public class model_pref_video : MonoBehaviour
         StartCoroutine(wwwHttp(_this.PIC_NAME, () =>
         {
             // The bytes must be copied before Dispose releases the request.
-            byte[] bytes1 = www.bytes;
+            byte[] picBytes = www.bytes;
             www.Dispose();
             www = null;
-            pTool.tWriteFileBytes(_this.PIC_NAME, bytes1);
+            pTool.tWriteFileBytes(_this.PIC_NAME, picBytes);
             StartCoroutine(wwwHttp(_this.MEDIA_NAME, () =>
             {
                 _imgBtn.transform.DOKill();

@@ -273,8 +273,8 @@ public class s_login : MonoBehaviour {
                 this.alert("检测到新的版本,即将下载...");
                 String fileName = "guboshi_Mobile.apk";
                 string _apkNameLocal = Application.persistentDataPath + "/" + fileName;
-                StartCoroutine(wwwHttp_upt(fileName: fileName, _onComplate: delegate (DownloadHandler data1) {
-                    byte[] bt = data1.data;
+                StartCoroutine(wwwHttp_upt(fileName: fileName, _onComplate: delegate (DownloadHandler apkData) {
+                    byte[] bt = apkData.data;
                     using (FileStream fileStream = new FileStream(_apkNameLocal, FileMode.Create, FileAccess.Write)) {
                         fileStream.Write(bt, 0, bt.Length);
                     }
@@ -384,7 +384,7 @@ public class s_login : MonoBehaviour {
             model_res _res = _model.resList[_dataIndex];
             try {
                 this._checkData(_res);
-                string[] m_test = _res.FILE_SIZE.Split(',');
+                string[] fileSizes = _res.FILE_SIZE.Split(',');
                 bool isMusic = pTool.tCheckPath(_res.RES_MUSIC, 2);
                 bool isJson = pTool.tCheckPath(_res.RES_CONFIG_FILE_J, 2);
                 bool isPencil = pTool.tCheckPath(_res.RES_CONFIG_FILE_P, 2);
@@ -393,20 +393,20 @@ public class s_login : MonoBehaviour {
                 if (isMusic && // 音乐
                     isJson && // json文件
                     isPencil &&
-                    isKeybord && m_test.Length == 4) {
+                    isKeybord && fileSizes.Length == 4) {
 
-                    bool isEqual = false;
+                    bool isChanged = false;
 
-                    if (this.getFileSize(_res.RES_MUSIC) != long.Parse(m_test[0])) {
-                        isEqual = true;
-                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_J) != long.Parse(m_test[1])) {
-                        isEqual = true;
-                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_P) != long.Parse(m_test[2])) {
-                        isEqual = true;
-                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_K) != long.Parse(m_test[3])) {
-                        isEqual = true;
+                    if (this.getFileSize(_res.RES_MUSIC) != long.Parse(fileSizes[0])) {
+                        isChanged = true;
+                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_J) != long.Parse(fileSizes[1])) {
+                        isChanged = true;
+                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_P) != long.Parse(fileSizes[2])) {
+                        isChanged = true;
+                    } else if (this.getFileSize(_res.RES_CONFIG_FILE_K) != long.Parse(fileSizes[3])) {
+                        isChanged = true;
                     }
-                    if (isEqual) {
+                    if (isChanged) {
                         File.Delete(pTool.tGetpath(_res.RES_MUSIC, 2));
                         File.Delete(pTool.tGetpath(_res.RES_CONFIG_FILE_J, 2));
                         File.Delete(pTool.tGetpath(_res.RES_CONFIG_FILE_P, 2));

@@ -445,9 +445,9 @@ public class s_login_jiemuku : MonoBehaviour       //节目库的登录界面
             param.Add(new string[] { "ORG_ID", "123456789" });
 
             StartCoroutine(wwwHttp("findResInfo.do", param,
-                delegate (DownloadHandler www)
+                delegate (DownloadHandler handler)
                 {
-                    model_sound _msg = JsonMapper.ToObject<model_sound>(www.text);
+                    model_sound _msg = JsonMapper.ToObject<model_sound>(handler.text);
                     if (_msg.result == "01")
                     {
                         //write to local

@@ -547,16 +547,16 @@ public class s_soundlist : MonoBehaviour
         if (_soundListA.Count > _curIndex)
         {
             _resetData();
-            int a = _curIndex;
+            int _endIndex = _curIndex;
             if (_soundListA.Count > _curIndexA)
             {
-                a = _curIndexA;
+                _endIndex = _curIndexA;
             }
             else
             {
-                a = _soundListA.Count;
+                _endIndex = _soundListA.Count;
             }
-            for (int i = _curIndex; i < a; i++)
+            for (int i = _curIndex; i < _endIndex; i++)
             {
                 _listPageData.Add(_soundListA[i]);
             }

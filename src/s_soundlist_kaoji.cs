@@ -115,16 +115,16 @@ public class s_soundlist_kaoji : MonoBehaviour
         if (_soundListCur.Count > _curIndex)
         {
             _resetData();
-            int a = _curIndex;
+            int _endIndex = _curIndex;
             if (_soundListCur.Count > _curIndexA)
             {
-                a = _curIndexA;
+                _endIndex = _curIndexA;
             }
             else
             {
-                a = _soundListCur.Count;
+                _endIndex = _soundListCur.Count;
             }
-            for (int i = _curIndex; i < a; i++)
+            for (int i = _curIndex; i < _endIndex; i++)
             {
                 _listPageData.Add(_soundListCur[i]);
             }

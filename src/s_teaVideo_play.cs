@@ -29,9 +29,9 @@ public class s_teaVideo_play : MonoBehaviour
     //是否已经播放完成
     private bool _isFinish = false;
 
-    void MediaEventHandler(MediaPlayer arg0, MediaPlayerEvent.EventType arg1, ErrorCode arg2)
+    void MediaEventHandler(MediaPlayer mediaPlayer, MediaPlayerEvent.EventType eventType, ErrorCode errorCode)
     {
-        switch (arg1)
+        switch (eventType)
         {
             case MediaPlayerEvent.EventType.Started:
                 _panelMediaPlayer.SetActive(true);
