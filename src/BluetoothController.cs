@@ -90,18 +90,18 @@ public class BluetoothController : MonoBehaviour {
                 item.ble_name = data[0];
                 item.ble_address = data[1];
                 item.ble_statu = 0;
-                var flag = false;
+                var exists = false;
                 // Duplicates are filtered by name only, so a second kit with the same name is
                 // ignored.
-                foreach (var item1 in s_bluetooth.bluetooth_list)
+                foreach (var listed in s_bluetooth.bluetooth_list)
                 {
-                    if (item1.ble_name.Equals(data[0]))
+                    if (listed.ble_name.Equals(data[0]))
                     {
-                        flag = true;
+                        exists = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!exists)
                 {
                     s_bluetooth.bluetooth_list.Add(item);
                     _onfindcallback(item);

@@ -465,17 +465,17 @@ public class pTool : MonoBehaviour
             string seg = x.Substring(start, len);
             for (int j = 0, segLen = seg.Length; j < segLen; j++)
             {
-                int num = Convert.ToInt32(seg.Substring(j, 1));
-                if (num == 0)
+                int digit = Convert.ToInt32(seg.Substring(j, 1));
+                if (digit == 0)
                 {
                     // A zero is written only when the next digit in the group is non-zero, and
                     // never twice in a row. Trailing zeros and runs of zeros therefore produce at
                     // most one 零.
                     if (j < segLen - 1 && Convert.ToInt32(seg.Substring((j + 1), 1)) > 0)
                     {
-                        if (!chineseStr.EndsWith(digits[num]))
+                        if (!chineseStr.EndsWith(digits[digit]))
                         {
-                            chineseStr += digits[num];
+                            chineseStr += digits[digit];
                         }
                     }
                 }
@@ -484,9 +484,9 @@ public class pTool : MonoBehaviour
                     // In the tens place, a 1 that starts the string or follows a 零 drops its digit
                     // and keeps only 拾. Example: "12" gives 拾贰, and "10010" gives 壹万 then 零拾, so
                     // 壹万零拾.
-                    if (!((chineseStr.EndsWith(digits[0]) || chineseStr.Length == 0) && num == 1 && j == (segLen - 2)))
+                    if (!((chineseStr.EndsWith(digits[0]) || chineseStr.Length == 0) && digit == 1 && j == (segLen - 2)))
                     {
-                        chineseStr += digits[num];
+                        chineseStr += digits[digit];
                     }
                     chineseStr += radices[segLen - j - 1];
                 }

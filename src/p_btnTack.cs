@@ -69,7 +69,7 @@ public class p_btnTack : MonoBehaviour
         // obj_gu dips to local y -70 after a 0.025 s delay over 0.035 s, then returns to -41.
         obj_gu.transform.DOLocalMoveY(-70, 0.035f).SetDelay(0.025f).onComplete = () =>
         {
-            Tween tw2 = obj_gu.transform.DOLocalMoveY(-41, 0.035f);
+            obj_gu.transform.DOLocalMoveY(-41, 0.035f);
         };
         yinguitexiao.Play();
         if (resout)
