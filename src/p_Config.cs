@@ -71,10 +71,6 @@ public class p_Config : MonoBehaviour
     /// 记忆链接方式
     /// </summary>
     public static string _ConnType = "keybord";//ble, keybord
-    /// <summary>
-    /// _ConnType_isBle treats only the exact lower-case "ble" as Bluetooth; any other value counts
-    /// as keyboard.
-    /// </summary>
     public static bool _isDownLoad = false;
     /// <summary>
     /// Multiplies the growth speed of notes and lines in zpref_yinfu and zpref_line.
@@ -146,6 +142,10 @@ public class p_Config : MonoBehaviour
         }
         return resout;
     }
+    /// <summary>
+    /// Treats only the exact lower-case "ble" as Bluetooth; any other value counts
+    /// as keyboard.
+    /// </summary>
     public static bool _ConnType_isBle()
     {
         if (_ConnType.Equals("ble")) return true;
