@@ -105,8 +105,8 @@ public class p_move : MonoBehaviour {
         _spScal = (scalEnd - scalStart) / 2;
 
         // Subtracting vv puts the object at local (-122,523) for lane 0.
-        base.gameObject.transform.localPosition = posStart - vv;
-        base.gameObject.transform.localScale = scalStart;
+        gameObject.transform.localPosition = posStart - vv;
+        gameObject.transform.localScale = scalStart;
         play = true;
     }
     // Update is called once per frame
@@ -114,10 +114,10 @@ public class p_move : MonoBehaviour {
         if (play) {
             // The stop test reads world-space transform.position, while movement changes
             // localPosition.
-            if (base.transform.position.y > posEnd.y) {
-                base.transform.localPosition += _spPos * Time.deltaTime;
+            if (transform.position.y > posEnd.y) {
+                transform.localPosition += _spPos * Time.deltaTime;
 
-                base.transform.localScale += _spScal * Time.deltaTime;
+                transform.localScale += _spScal * Time.deltaTime;
             }
             else {
                 play = false;

@@ -9,16 +9,16 @@ public class pref_PanelTip : MonoBehaviour
     private void Start()
     {
         // Starts hidden; clicking anywhere on the panel's own Button closes it.
-        base.gameObject.SetActive(false);
-        base.gameObject.GetComponent<Button>().onClick.AddListener(delegate
+        gameObject.SetActive(false);
+        gameObject.GetComponent<Button>().onClick.AddListener(delegate
         {
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         });
     }
 
     public void _alert(string msg)
     {
-        base.gameObject.SetActive(true);
+        gameObject.SetActive(true);
         txtMsg.text = msg;
     }
 

@@ -5,7 +5,7 @@ public class pref_missOrPer : MonoBehaviour
     {
         // The object is hidden by scaling it to zero and is not destroyed, so it can be shown
         // again.
-        base.Invoke("_delete", p_Config._MissOrPerfectDelayTime);
+        Invoke("_delete", p_Config._MissOrPerfectDelayTime);
     }
     private void _delete()
     {

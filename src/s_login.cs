@@ -112,7 +112,7 @@ public class s_login : MonoBehaviour {
                     pTool.tWriteFileContent(p_Config.data_wx_userinfo, jsonStr);
                     go_loadding.SetActive(true);
                     alert("登陆成功...资源检测中...");
-                    base.Invoke("_getData_res", 2.0f);
+                    Invoke("_getData_res", 2.0f);
                 }
                 else if (wxInfo.result.Equals("02")) {
                     this.alert("请求异常！");
@@ -210,7 +210,7 @@ public class s_login : MonoBehaviour {
                 , result["nickname"].ToString(), result["headimgurl"].ToString());
         } else if (state == ResponseState.Fail) {
             alert("授权登陆异常，请稍后再试！");
-            base.Invoke("_quite", 2.0f);
+            Invoke("_quite", 2.0f);
         } else if (state == ResponseState.Cancel) {
             alert("授权登陆被取消！");
         }
@@ -440,7 +440,7 @@ public class s_login : MonoBehaviour {
             model_video_list mv = JsonMapper.ToObject<model_video_list>(www.text);
             if (mv.result == "01") {
                 pTool.tWriteFileContent(p_Config.data_res_video, JsonMapper.ToJson(mv.resList));
-                base.Invoke("_getData_res_video_jiemu", 0.1f);
+                Invoke("_getData_res_video_jiemu", 0.1f);
             } else {
                 alert("请求异常");
                 Debug.Log("请求异常");
@@ -463,7 +463,7 @@ public class s_login : MonoBehaviour {
             pTool.tDeleteLostFile(new model_video_list { resList = all });
             if (mv.result == "01") {
                 pTool.tWriteFileContent(p_Config.data_res_video_jiemu, JsonMapper.ToJson(mv.resList));
-                base.Invoke("_getData_teaList", 0.1f);
+                Invoke("_getData_teaList", 0.1f);
             } else {
                 alert("请求异常");
                 Debug.Log("请求异常");
@@ -483,7 +483,7 @@ public class s_login : MonoBehaviour {
             model_teaList mt = JsonMapper.ToObject<model_teaList>(www.text);
             if (mt.result == "0") {
                 pTool.tWriteFileContent(p_Config.data_teaList, JsonMapper.ToJson(mt.teaList));
-                base.Invoke("_getData_res_kaoji", 0.1f);
+                Invoke("_getData_res_kaoji", 0.1f);
             } else {
                 alert("请求异常");
             }
@@ -508,7 +508,7 @@ public class s_login : MonoBehaviour {
                             if (!dk.Exists(d => d.CLASS_ID == cls.CLASS_ID && d.RES_ID == res.RES_ID))
                                 dk.Add(new model_data_kaoji { CLASS_ID = cls.CLASS_ID, RES_ID = res.RES_ID, ISSTORE = "N" });
                 pTool.tWriteFileContent(p_Config.data_data_kaoji, JsonMapper.ToJson(dk));
-                base.Invoke("_gotoNewScene", 0.1f);
+                Invoke("_gotoNewScene", 0.1f);
             } else {
                 alert("请求异常");
             }

@@ -14,9 +14,9 @@ public class s_login_sClass : MonoBehaviour {
         if (p_GlobalVariable.GV_curTeacher != null) {
             _txtName.text = string.Format("{0}/{1}", p_GlobalVariable.GV_jigouName, 
                 p_GlobalVariable.GV_curTeacher.TEA_NAME);
-            base.Invoke("_initData",0.1f);
+            Invoke("_initData",0.1f);
         } else {
-            base.Invoke("_gotoBackScene", 0.1f);
+            Invoke("_gotoBackScene", 0.1f);
         }
     }
 
@@ -37,7 +37,7 @@ public class s_login_sClass : MonoBehaviour {
     }
 
     private void _btnClass_select_click() {
-        base.Invoke("_gotoNewScene", 0.2f);
+        Invoke("_gotoNewScene", 0.2f);
     }
 
     private void _gotoNewScene() {

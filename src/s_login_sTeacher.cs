@@ -16,7 +16,7 @@ public class s_login_sTeacher : MonoBehaviour {
         if (!string.IsNullOrEmpty( p_GlobalVariable.GV_jigouName)) {
 
             _txtName.text = p_GlobalVariable.GV_jigouName;
-            base.Invoke("_initData", 0.2f);
+            Invoke("_initData", 0.2f);
         } else {
             s_login._sceneName = "s_login_sTeacher";
             SceneManager.LoadSceneAsync("s_login");
@@ -42,7 +42,7 @@ public class s_login_sTeacher : MonoBehaviour {
     }
 
     private void _btn_Tea_select_click() {
-        base.Invoke("_gotoNewScene", 0.2f);
+        Invoke("_gotoNewScene", 0.2f);
     }
 
     private void _gotoNewScene() {
